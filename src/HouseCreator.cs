@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class HouseCreator : MonoBehaviour 
+{
+    public void UnwrapMesh(Mesh inMesh)
+    {
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class RoadCreator : MonoBehaviour 
+{
+    public void UnwrapMesh(Mesh inMesh)
+    {
+	}
+}

@@ -176,7 +176,7 @@ public class AIHandler : MonoBehaviour
 			TotalPointsVisited ++;
             // A zero result counts as no waypoint. currentWaypoint stays the same, and the zero
             // destination makes the next frame try again.
-            StoredDestination = SimpleTrafficSpawner.posForWaypoint(currentGroup, currentWaypoint + 1);
+            StoredDestination = TrafficManager.Instance.posForWaypoint(currentGroup, currentWaypoint + 1);
 
             // If our stored destination is valid, increment the current waypoint we are heading towards
             if ((StoredDestination.sqrMagnitude > 0) && (!forceUpdatePathWithoutIncrement))

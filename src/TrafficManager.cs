@@ -243,4 +243,20 @@ public class TrafficManager : MonoBehaviour
 	{
 		return TrafficSpawnPoints[ Random.Range(0, TrafficSpawnPoints.Count) ].SelfCachedPosition;
 	}
+
+    /// <summary>
+    /// Called by AI car handler: the position of the waypoint with this group and position ID,
+    /// or Vector3.zero when there is none.
+    /// </summary>
+	public Vector3 posForWaypoint( int group, int posID )
+	{
+		for( int i = 0; i < TrafficSpawnPoints.Count; i++ )
+		{
+			if( TrafficSpawnPoints[i].GroupID == group && TrafficSpawnPoints[i].PosID == posID )
+			{
+				return TrafficSpawnPoints[i].SelfCachedPosition;
+			}
+		}
+		return Vector3.zero;
+	}
 }

@@ -1,0 +1,79 @@
+// Stand-in for Unity's AnimationCurve and Keyframe: a curve of keys, evaluated linearly between them.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public struct Keyframe
+	{
+		public float time;
+		public float value;
+
+		public Keyframe(float time, float value)
+		{
+			this.time = time;
+			this.value = value;
+		}
+	}
+
+	public class AnimationCurve
+	{
+		List<Keyframe> m_Keys = new List<Keyframe>();
+
+		public AnimationCurve(params Keyframe[] keys)
+		{
+			this.keys = keys;
+		}
+
+		// A copy of the keys, sorted by time.
+		public Keyframe[] keys
+		{
+			get { return m_Keys.ToArray(); }
+			set
+			{
+				m_Keys = new List<Keyframe>();
+				if (value == null) return;
+				m_Keys.AddRange(value);
+				m_Keys.Sort(delegate (Keyframe a, Keyframe b) { return a.time.CompareTo(b.time); });
+			}
+		}
+
+		public int length { get { return m_Keys.Count; } }
+
+		// Linear between keys; the first/last value before/after them; 0 with no keys.
+		public float Evaluate(float time)
+		{
+			int n = m_Keys.Count;
+			if (n == 0) return 0f;
+			if (time <= m_Keys[0].time) return m_Keys[0].value;
+			if (time >= m_Keys[n - 1].time) return m_Keys[n - 1].value;
+			for (int i = 1; i < n; i++)
+			{
+				Keyframe k1 = m_Keys[i];
+				if (time <= k1.time)
+				{
+					Keyframe k0 = m_Keys[i - 1];
+					float span = k1.time - k0.time;
+					if (span <= 0f) return k1.value;
+					return k0.value + (k1.value - k0.value) * ((time - k0.time) / span);
+				}
+			}
+			return m_Keys[n - 1].value;
+		}
+
+		// The index of the new key, or -1 when a key already holds that time.
+		public int AddKey(float time, float value)
+		{
+			int i = 0;
+			while (i < m_Keys.Count && m_Keys[i].time < time) i++;
+			if (i < m_Keys.Count && m_Keys[i].time == time) return -1;
+			m_Keys.Insert(i, new Keyframe(time, value));
+			return i;
+		}
+
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+		}
+	}
+}

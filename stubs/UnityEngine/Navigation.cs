@@ -1,0 +1,78 @@
+// Stand-in for Unity's navigation, plainly: an agent's path is the straight line from its position to the
+// destination, computed at once; it finds no edges and keeps its layer costs. Part of the engine stand-in; Unity is
+// not rebuilt.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+
+	public struct NavMeshHit
+	{
+		public Vector3 position;
+		public Vector3 normal;
+		public float distance;
+		public bool hit;
+	}
+
+	public sealed class NavMeshPath
+	{
+		public Vector3[] corners = new Vector3[0];
+		public NavMeshPathStatus status = NavMeshPathStatus.PathInvalid;
+	}
+
+	public sealed class NavMeshAgent : Behaviour
+	{
+		public float speed = 3.5f;
+		public bool updatePosition = true;
+		public bool updateRotation = true;
+		NavMeshPath _path = new NavMeshPath();
+		Vector3 _destination;
+		bool stopped;
+		readonly Dictionary<int, float> layerCosts = new Dictionary<int, float>();
+
+		public Vector3 destination { get { return _destination; } set { SetDestination(value); } }
+		public bool pathPending { get { return false; } }
+		public bool hasPath { get { return _path.corners.Length > 1; } }
+		public NavMeshPath path { get { return _path; } }
+		public NavMeshPathStatus pathStatus { get { return _path.status; } }
+
+		/// <summary>Where the agent would be after this frame's step along its path.</summary>
+		public Vector3 nextPosition
+		{
+			get
+			{
+				Vector3 pos = transform.position;
+				if (!hasPath || stopped) return pos;
+				return Vector3.MoveTowards(pos, _path.corners[1], speed * Time.deltaTime);
+			}
+		}
+
+		public bool SetDestination(Vector3 target)
+		{
+			_destination = target;
+			CalculatePath(target, _path);
+			return true;
+		}
+
+		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
+		{
+			path.corners = new Vector3[] { transform.position, targetPosition };
+			path.status = NavMeshPathStatus.PathComplete;
+			return true;
+		}
+
+		public bool Warp(Vector3 newPosition)
+		{
+			transform.position = newPosition;
+			return true;
+		}
+
+		public void ResetPath() { _path = new NavMeshPath(); }
+		public void Stop() { stopped = true; }
+		public void Resume() { stopped = false; }
+		public bool FindClosestEdge(out NavMeshHit hit) { hit = new NavMeshHit(); return false; }
+		public void SetLayerCost(int layer, float cost) { layerCosts[layer] = cost; }
+		public float GetLayerCost(int layer) { float c; return layerCosts.TryGetValue(layer, out c) ? c : 1f; }
+	}
+}

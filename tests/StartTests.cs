@@ -1,0 +1,31 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class StartTests
+	{
+		[Fact]
+		public void DrivingFromTheIntroShowsSpeedDistanceAndTheBackScreen()
+		{
+			string s = Game.Start("click StuntMap", "tick 100", "show", "press Forward", "tick 150", "release Forward", "show", "key Escape", "tick 2", "show");
+			Assert.Contains("User chose stunt map", s);
+			Assert.Contains("[GameManager] vehicle 0", s);
+			Assert.Matches(@"\[Speedometer\] [1-9]\d+ km/h", s);
+			Assert.Matches(@"\[DistanceLabel\] \[FFFFFF\]0\.0[1-9] km", s);
+			Assert.Contains("[Screen] BackScreen opened", s);
+			Assert.Equal(0.01f, Time.timeScale);
+			Assert.Equal(0, Host.Exceptions);
+		}
+
+		[Fact]
+		public void UnknownObjectsAndCommandsAreTold()
+		{
+			string s = Game.Start("click Nothing", "enter endpoint", "dance", "tick x");
+			Assert.Contains("No active object named Nothing", s);
+			Assert.Contains("No player car yet", s);
+			Assert.Contains("Unknown command or missing argument: dance", s);
+			Assert.Contains("Not a number in: tick x", s);
+		}
+	}
+}

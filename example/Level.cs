@@ -234,6 +234,7 @@ namespace Example
 			}
 			st.infoLabel = Label("InfoLabel", s);
 			st.goSprite = Label("GoLabel", s);
+			Hidden(st.goSprite.gameObject);
 			st.goSprite.text = "GO!";
 			Watch(st.goSprite.gameObject);
 			st.superPosition = Curve(0f, 1f);

@@ -97,6 +97,10 @@ namespace Example
 			for (int i = 0; i < frames; i++)
 			{
 				Host.Frames(1);
+				// The Instructor's lines come and go within a few seconds, so they are printed as they show.
+				if (Instructor.self != null)
+					foreach (UILabel line in new UILabel[] { Instructor.self.line1, Instructor.self.line2, Instructor.self.line3 })
+						if (line.gameObject.activeInHierarchy) ReportLabel(line);
 				foreach (KeyCode key in new List<KeyCode>(heldKeys.Keys))
 					if (--heldKeys[key] <= 0) { heldKeys.Remove(key); Host.SetKey(key, false); }
 			}
@@ -158,13 +162,7 @@ namespace Example
 		/// <summary>Prints the labels and watched objects that changed since the last command.</summary>
 		static void Report()
 		{
-			foreach (UILabel label in (UILabel[])Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(UILabel)), o => (UILabel)o))
-			{
-				string shown;
-				if (shownLabels.TryGetValue(label, out shown) && shown == label.text) continue;
-				shownLabels[label] = label.text;
-				if (label.text != string.Empty) Console.WriteLine("  [" + label.name + "] " + label.text);
-			}
+			foreach (UnityEngine.Object label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel))) ReportLabel((UILabel)label);
 			foreach (GameObject go in Level.watched)
 			{
 				if (go == null) continue;
@@ -173,6 +171,14 @@ namespace Example
 				if (shownObjects.ContainsKey(go) || active) Console.WriteLine("  (" + go.name + (active ? " shown)" : " hidden)"));
 				shownObjects[go] = active;
 			}
+		}
+
+		static void ReportLabel(UILabel label)
+		{
+			string shown;
+			if (shownLabels.TryGetValue(label, out shown) && shown == label.text) return;
+			shownLabels[label] = label.text;
+			if (label.text != string.Empty) Console.WriteLine("  [" + label.name + "] " + label.text);
 		}
 
 		static void Show()
@@ -188,6 +194,10 @@ namespace Example
 					UISprite s = marker.GetComponent<UISprite>();
 					if (marker.gameObject.activeSelf) Console.WriteLine("  [marker] " + s.spriteName + " at " + marker.localPosition + " scale " + marker.localScale + " colour " + s.color);
 				}
+			int dots = 0;
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Renderer)))
+				if (((Renderer)o).name == "GPSDot(Clone)" && ((Renderer)o).enabled) dots++;
+			if (dots > 0) Console.WriteLine("  [gps] " + dots + " dots to the goal");
 			if (Car() != null)
 				Console.WriteLine("  car " + Car().name + " at " + Car().transform.position + " heading " + Mathf.RoundToInt(Car().transform.eulerAngles.y) + " speed " + (Car().body.velocity.magnitude * 3.6f).ToString("0", CultureInfo.InvariantCulture) + " km/h");
 		}

@@ -215,6 +215,8 @@ public class Instructor : MonoBehaviour {
                     NOSLabel.text = nosCount1 + string.Empty + TT.blue("/") + NO2Max + string.Empty;
                 }
 
+                // A message flashed during this pass (a mission running out of time) stays up.
+                if (currentTime <= 0f) {
                 if (!distanceLabel.gameObject.activeSelf) { distanceLabel.gameObject.SetActive(true); }
                 // The coin label is only brought back in stunt mode.
                 if (!NOSLabel.gameObject.activeSelf && Screen_Manager.currentlyStunt) { NOSLabel.gameObject.SetActive(true); }
@@ -222,6 +224,7 @@ public class Instructor : MonoBehaviour {
                 if (line3.gameObject.activeSelf) { line3.gameObject.SetActive(false); }
                 if (line2.gameObject.activeSelf) { line2.gameObject.SetActive(false); }
                 if (line1.gameObject.activeSelf) { line1.gameObject.SetActive(false); }
+                }
 
                 // Unlock checks are held off while a mission, evaluation or message is up. The
                 // first eligible pass only sets baselines, so earlier progress does not count as a

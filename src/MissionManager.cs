@@ -134,7 +134,7 @@ public class MissionManager : MonoBehaviour
 		Motorcycle_Controller.playerCar.transform.position = inMission.playerStartObject.transform.position + Vector3.up*1.64f;
 		Motorcycle_Controller.playerCar.transform.rotation = inMission.playerStartObject.transform.rotation;
 		CamSmoothFollow.self.transform.position = Motorcycle_Controller.playerCar.transform.position-Motorcycle_Controller.playerCar.transform.forward*10 +Vector3.up*4;
-		CamSmoothFollow.self.transform.LookAt(CamSmoothFollow.self.transform);
+		CamSmoothFollow.self.transform.LookAt(Motorcycle_Controller.playerCar.transform);
 		Motorcycle_Controller.playerCar.body.velocity = Motorcycle_Controller.playerCar.transform.forward *5;
 		Motorcycle_Controller.playerCar.body.angularVelocity = Vector3.zero;
 		if (MissionStarter.self != null)

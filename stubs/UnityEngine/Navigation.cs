@@ -26,16 +26,26 @@ namespace UnityEngine
 		public float speed = 3.5f;
 		public bool updatePosition = true;
 		public bool updateRotation = true;
-		NavMeshPath _path = new NavMeshPath();
 		Vector3 _destination;
+		bool hasDestination;
 		bool stopped;
 		readonly Dictionary<int, float> layerCosts = new Dictionary<int, float>();
 
 		public Vector3 destination { get { return _destination; } set { SetDestination(value); } }
 		public bool pathPending { get { return false; } }
-		public bool hasPath { get { return _path.corners.Length > 1; } }
-		public NavMeshPath path { get { return _path; } }
-		public NavMeshPathStatus pathStatus { get { return _path.status; } }
+		public bool hasPath { get { return hasDestination; } }
+		public NavMeshPathStatus pathStatus { get { return hasDestination ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid; } }
+
+		/// <summary>The straight line from the agent's position to its destination, as it stands now.</summary>
+		public NavMeshPath path
+		{
+			get
+			{
+				NavMeshPath p = new NavMeshPath();
+				if (hasDestination) CalculatePath(_destination, p);
+				return p;
+			}
+		}
 
 		/// <summary>Where the agent would be after this frame's step along its path.</summary>
 		public Vector3 nextPosition
@@ -44,14 +54,14 @@ namespace UnityEngine
 			{
 				Vector3 pos = transform.position;
 				if (!hasPath || stopped) return pos;
-				return Vector3.MoveTowards(pos, _path.corners[1], speed * Time.deltaTime);
+				return Vector3.MoveTowards(pos, _destination, speed * Time.deltaTime);
 			}
 		}
 
 		public bool SetDestination(Vector3 target)
 		{
 			_destination = target;
-			CalculatePath(target, _path);
+			hasDestination = true;
 			return true;
 		}
 
@@ -68,7 +78,8 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void ResetPath() { _path = new NavMeshPath(); }
+		/// <summary>The path is the straight line to the destination, so it is computed again at once.</summary>
+		public void ResetPath() { }
 		public void Stop() { stopped = true; }
 		public void Resume() { stopped = false; }
 		public bool FindClosestEdge(out NavMeshHit hit) { hit = new NavMeshHit(); return false; }

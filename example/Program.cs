@@ -194,6 +194,12 @@ namespace Example
 					UISprite s = marker.GetComponent<UISprite>();
 					if (marker.gameObject.activeSelf) Console.WriteLine("  [marker] " + s.spriteName + " at " + marker.localPosition + " scale " + marker.localScale + " colour " + s.color);
 				}
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(AIHandler)))
+			{
+				AIHandler ai = (AIHandler)o;
+				Console.WriteLine("  [traffic] " + ai.name + " at " + ai.transform.position + " group " + ai.currentGroup + " waypoint " + ai.currentWaypoint
+					+ " motor " + ai.CarControlScript.motorInput.ToString("0.00", CultureInfo.InvariantCulture) + " steer " + ai.CarControlScript.steerInput.ToString("0.00", CultureInfo.InvariantCulture));
+			}
 			int dots = 0;
 			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Renderer)))
 				if (((Renderer)o).name == "GPSDot(Clone)" && ((Renderer)o).enabled) dots++;

@@ -11,8 +11,8 @@ public class AIHandler : MonoBehaviour
 	public enum AITypes { ChasePlayer, FleePlayer, SequencePath, RandomPath, RaceMode }
 	public int GroupID
 	{
-		get;
-		set;
+		get { return currentGroup; }
+		set { currentGroup = value; }
 	}
 	public int LastWaypointID
 	{
@@ -172,7 +172,6 @@ public class AIHandler : MonoBehaviour
 			|| forceUpdatePath || forceUpdatePathWithoutIncrement)
 		{
 			forceUpdatePath = false;
-			forceUpdatePathWithoutIncrement = false;
 			TotalPointsVisited ++;
             // A zero result counts as no waypoint. currentWaypoint stays the same, and the zero
             // destination makes the next frame try again.
@@ -183,6 +182,7 @@ public class AIHandler : MonoBehaviour
             {
                 currentWaypoint++;
             }
+			forceUpdatePathWithoutIncrement = false;
             NavAgent.SetDestination(StoredDestination);
 			NavGPS.SetDestination(StoredDestination);
 			return;

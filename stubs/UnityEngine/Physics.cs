@@ -28,41 +28,40 @@ namespace UnityEngine
 		static void Move(Rigidbody body, float dt)
 		{
 			Transform t = body.transform;
+			Vector3 fwd = t.forward;
+			fwd.y = 0f;
+			fwd.Normalize();
+			Vector3 side = Vector3.Cross(Vector3.up, fwd);
+			float speed = Vector3.Dot(body.velocity, fwd);
+			float lateral = Vector3.Dot(body.velocity, side);
+			List<WheelCollider> grounded = new List<WheelCollider>();
+			float steer = 0f, drive = 0f, brake = 0f;
+			WheelCollider[] wheels = body.GetComponentsInChildren<WheelCollider>();
+			foreach (WheelCollider w in wheels)
+			{
+				w.hasGround = w.enabled && ground && t.position.y <= 0.05f && t.up.y > 0.5f;
+				if (Mathf.Abs(w.steerAngle) > Mathf.Abs(steer)) steer = w.steerAngle;
+				if (!w.hasGround) continue;
+				grounded.Add(w);
+				drive += w.motorTorque / w.radius;
+				brake += Mathf.Abs(w.brakeTorque) / w.radius;
+				w.hit = new WheelHit();
+				w.hit.collider = ground;
+				w.hit.point = w.transform.position - Vector3.up * w.radius;
+				w.hit.normal = Vector3.up;
+				w.hit.force = body.mass * -gravity.y / wheels.Length;
+				w.hit.forwardDir = fwd;
+				w.hit.sidewaysDir = side;
+				w.hit.forwardSlip = (w.motorTorque - Mathf.Sign(speed) * Mathf.Abs(w.brakeTorque)) / w.radius / w.hit.force;
+				w.hit.sidewaysSlip = lateral / Mathf.Max(1f, Mathf.Abs(speed));
+			}
 			Vector3 v = body.velocity + body.force / body.mass * dt;
 			body.force = Vector3.zero;
 			if (body.isKinematic) return;
 			if (body.useGravity) v += gravity * dt;
-
-			List<WheelCollider> grounded = new List<WheelCollider>();
-			float steer = 0f;
-			foreach (WheelCollider w in body.GetComponentsInChildren<WheelCollider>())
-			{
-				w.hasGround = w.enabled && ground && t.position.y <= 0.05f && t.up.y > 0.5f;
-				if (w.hasGround) grounded.Add(w);
-				if (Mathf.Abs(w.steerAngle) > Mathf.Abs(steer)) steer = w.steerAngle;
-			}
 			if (grounded.Count > 0)
 			{
-				Vector3 fwd = t.forward;
-				fwd.y = 0f;
-				fwd.Normalize();
-				float speed = Vector3.Dot(v, fwd);
-				float lateral = Vector3.Dot(v, Vector3.Cross(Vector3.up, fwd));
-				float drive = 0f, brake = 0f;
-				foreach (WheelCollider w in grounded)
-				{
-					drive += w.motorTorque / w.radius;
-					brake += Mathf.Abs(w.brakeTorque) / w.radius;
-					w.hit = new WheelHit();
-					w.hit.collider = ground;
-					w.hit.point = w.transform.position - Vector3.up * w.radius;
-					w.hit.normal = Vector3.up;
-					w.hit.force = body.mass * -gravity.y / grounded.Count;
-					w.hit.forwardDir = fwd;
-					w.hit.sidewaysDir = Vector3.Cross(Vector3.up, fwd);
-					w.hit.forwardSlip = (w.motorTorque - Mathf.Sign(speed) * Mathf.Abs(w.brakeTorque)) / w.radius / w.hit.force;
-					w.hit.sidewaysSlip = lateral / Mathf.Max(1f, Mathf.Abs(speed));
-				}
+				speed = Vector3.Dot(v, fwd);
 				speed += drive / body.mass * dt;
 				speed = Mathf.MoveTowards(speed, 0f, brake / body.mass * dt);
 				speed -= speed * rollingDrag * dt;

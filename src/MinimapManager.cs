@@ -61,6 +61,7 @@ public class MinimapManager : MonoBehaviour
 		}
 
 		Instance = this;
+		UpdatingEnabled = true;
 
 		// Create each specific marker array
 		for(int i = 0; i < Enum.GetValues(typeof(MarkerType)).Length; i++)
@@ -289,7 +290,7 @@ public class MinimapManager : MonoBehaviour
 	// Update minimap
 	private void Update()
 	{
-		if( !StateManager.shouldThingsTick )
+		if( !StateManager.shouldThingsTick || !UpdatingEnabled )
 		{
 			return;
 		}
@@ -320,7 +321,7 @@ public class MinimapManager : MonoBehaviour
 				float ZoomedCircleSize = Mathf.Pow((MinimapSize * ZoomLevel), 2);
 				bool IsOffScreen = DistSquared >= ZoomedCircleSize;
 
-				if(IsOffScreen || Marker.AlwaysVisible)
+				if(!IsOffScreen || Marker.AlwaysVisible)
 				{
 					bool UseOffScreenObj = Marker.AlwaysVisible && IsOffScreen;
 					// Marker is visible or pinned to circle

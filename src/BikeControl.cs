@@ -30,10 +30,6 @@ public class BikeControl : MonoBehaviour {
 		carControl = GetComponent<CarControl>();
 	}
 
-	public float getHealth () {
-		return health;
-	}
-
 	public void damage (float amount) {
 		if (healthEnabled) {
 			health = Mathf.Max(0f, health - amount);

@@ -9,6 +9,6 @@ public class GoogleAnalytics : MonoBehaviour {
 	}
 
 	public void LogEvent (string category, string action) {
-		Debug.Log("[Analytics] " + category + ": " + action);
+		Debug.Log("[Analytics] " + category + " / " + action);
 	}
 }

@@ -15,6 +15,7 @@ public class AdInitialiser : MonoBehaviour {
 
 		AdmobAd.Instance();
 		AdmobAd.Instance ().Init (bannerID, interstitialID);
+		AdHandler.init();
 
 	}
 }

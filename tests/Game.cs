@@ -14,6 +14,7 @@ namespace Tests
 	public static class Game
 	{
 		static StringWriter output;
+		static int mark;
 
 		/// <summary>A new start with empty prefs (or the given prefs file), then the commands.</summary>
 		public static string Start(params string[] commands)
@@ -24,6 +25,7 @@ namespace Tests
 		public static string StartWith(string prefsFile, params string[] commands)
 		{
 			output = new StringWriter();
+			mark = 0;
 			Console.SetOut(output);
 			RestartPlayer();
 			Example.Program.Start(prefsFile);
@@ -64,12 +66,13 @@ namespace Tests
 			return value;
 		}
 
-		/// <summary>More commands; returns what they printed.</summary>
+		/// <summary>More commands; returns what was printed since the last start or commands.</summary>
 		public static string Run(params string[] commands)
 		{
-			int from = output.GetStringBuilder().Length;
 			foreach (string c in commands) Example.Program.Run(c);
-			return output.ToString().Substring(from);
+			string text = output.ToString().Substring(mark);
+			mark = output.GetStringBuilder().Length;
+			return text;
 		}
 
 		/// <summary>The stunt map loaded and the player car standing in it.</summary>

@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class AdTests
+	{
+		[Fact]
+		public void TheTopBannerIsAskedForAtStartAndShowsOnceLoaded()
+		{
+			Game.Start();
+			Assert.True(AdHandler.initialised);
+			Assert.False(AdHandler.bannerIsShowing);
+			string s = Game.Run("tick 2");
+			Assert.Contains("[AdMob] banner SmartBanner shown at TopCenter", s);
+			Assert.True(AdHandler.bannerIsReady && AdHandler.bannerIsShowing);
+		}
+
+		[Fact]
+		public void ABannerArrivingAfterAHideIsHiddenAgain()
+		{
+			Game.Start();
+			AdHandler.hideAdvert();
+			AdmobAd.Instance().ShowBannerAd();
+			Assert.Contains("[AdMob] banner hidden", Game.Run("tick 3"));
+			Assert.False(AdHandler.bannerIsShowing);
+		}
+
+		[Fact]
+		public void TheBackScreenHidesTheBannerAndBringsItBack()
+		{
+			Game.InGame("key Escape", "tick 2");
+			Assert.False(AdHandler.bannerIsShowing);
+			Game.Run("send GameManager closeWindow", "tick 2");
+			Assert.True(AdHandler.bannerIsShowing);
+		}
+
+		[Fact]
+		public void BottomLargeAndPreloadedBanners()
+		{
+			Game.Start("tick 2");
+			AdHandler.showAdvert(false);
+			string s = Game.Run("tick 2");
+			Assert.Contains("moved to BottomCenter", s);
+			Assert.True(AdHandler.bannerIsShowing);
+			AdHandler.showLargeBanner(12.7f);
+			s = Game.Run("tick 2");
+			Assert.Contains("[AdMob] banner MediumRectangle shown at Custom (12, 0)", s);
+			Assert.True(AdHandler.lastWasBig);
+			AdHandler.destroyAdvertAndPreload();
+			s = Game.Run("tick 3");
+			Assert.DoesNotContain("shown", s);
+			Assert.True(AdHandler.bannerIsReady);
+			Assert.False(AdHandler.bannerIsShowing);
+			AdHandler.showAdvert();
+			Assert.Contains("[AdMob] banner SmartBanner shown at TopCenter", Game.Run("tick 2"));
+		}
+
+		[Fact]
+		public void InterstitialsPreloadOnceShowWhenReadyAndPreloadTheNextOnDismissal()
+		{
+			Game.InGame();
+			AdHandler.showInterstitialIfReady();
+			Assert.False(AdHandler.wait_for_interstitial);
+			AdHandler.showInterstitial(true);
+			AdHandler.showInterstitial(true);
+			Assert.True(AdHandler.interstitialLoading);
+			Game.Run("tick 2");
+			Assert.True(AdHandler.interstitialReady);
+			GameManager.Instance.interstitialInterval = 1f;
+			string s = Game.Run("tick 50");
+			Assert.Contains("[AdMob] interstitial shown", s);
+			Assert.Contains("[AdMob] interstitial closed", s);
+			Assert.True(AdHandler.interstitialReady);
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(s, "interstitial shown"));
+			s = Game.Run("tick 50");
+			Assert.Contains("[AdMob] interstitial shown", s);
+		}
+
+		[Fact]
+		public void AFailedLoadIsLoggedAndReportedAndLeavesNothingReady()
+		{
+			Game.Start("tick 2");
+			AdmobAd.Instance().Init(string.Empty, string.Empty);
+			AdHandler.destroyAdvertAndPreload();
+			AdHandler.showInterstitial(true);
+			string s = Game.Run("tick 2");
+			Assert.Contains("Failed to recieve Banner Ad: Error: Invalid ad unit id", s);
+			Assert.Contains("[Analytics] Error / Failed to recieve AdMob Banner: Invalid ad unit id", s);
+			Assert.Contains("[Analytics] Error  / Failed to recieve AdMob Interstitial: Invalid ad unit id", s);
+			Assert.False(AdHandler.bannerIsReady);
+			Assert.False(AdHandler.interstitialReady);
+			Assert.False(AdHandler.interstitialLoading);
+		}
+
+		[Fact]
+		public void ABuyerSeesTheBannerHiddenOnceAndNoMoreAdverts()
+		{
+			Game.Start("tick 2");
+			Game.Run();
+			FieldInfo receipts = typeof(IAB_Manager).GetField("purchases", BindingFlags.Static | BindingFlags.NonPublic);
+			Assert.False(IAB_Manager.boughtOneThing());
+			((List<string>)receipts.GetValue(null)).Add("bought_car_2");
+			Assert.True(Instructor.isCarUnlocked(1, 0, 0f));
+			AdHandler.showAdvert();
+			string s = Game.Run("tick 2");
+			AdHandler.showAdvert();
+			s += Game.Run("tick 2");
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(s, "banner hidden"));
+			Assert.DoesNotContain("shown", s);
+			Assert.False(AdHandler.bannerIsShowing);
+		}
+	}
+}

@@ -104,15 +104,8 @@ namespace UnityEngine
 		public static Color color = Color.white;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 
-		/// <summary>Nothing is drawn; the cube is kept as the last one asked for.</summary>
-		public static void DrawCube(Vector3 center, Vector3 size)
-		{
-			lastCube = matrix.MultiplyPoint(center);
-			lastCubeSize = matrix.MultiplyVector(size);
-		}
-
-		internal static Vector3 lastCube;
-		internal static Vector3 lastCubeSize;
+		/// <summary>Nothing is drawn.</summary>
+		public static void DrawCube(Vector3 center, Vector3 size) { }
 	}
 
 	public enum QueueMode { CompleteOthers, PlayNow }

@@ -1,0 +1,183 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Records the fog while its camera renders, after Foggy has set it.</summary>
+	public class FogProbe : MonoBehaviour
+	{
+		public bool fogWhileRendering;
+		void OnPreRender() { fogWhileRendering = RenderSettings.fog; }
+	}
+
+	public class PartsTests
+	{
+		static CarWheel FrontWheel() { return Motorcycle_Controller.playerCar.GetComponent<CarControl>().frontWheels[0]; }
+
+		[Fact]
+		public void CarWheelsBuildTheirFrictionAndTorqueFromTheInputsAndTheGround()
+		{
+			Game.InGame("press Forward", "tick 5");
+			CarWheel w = FrontWheel();
+			WheelCollider wc = w.getWheelCollider();
+			Assert.Equal("Road", w.cachedTag);
+			Assert.Equal(2000f, wc.motorTorque, 1);
+			Assert.Equal(0f, wc.brakeTorque);
+			Assert.Equal(1000f, wc.forwardFriction.extremumValue, 1);
+			Assert.Equal(500f, wc.forwardFriction.asymptoteValue, 1);
+			Assert.Equal(2f * wc.forwardFriction.extremumSlip, wc.forwardFriction.asymptoteSlip, 3);
+			Assert.InRange(w.getForwardSlipRatio(), 0.01f, 1f);
+			Assert.Equal(1f, w.getDriftFactor(), 2);
+
+			Host.Ground.tag = "MUD";
+			Host.Ground.name = "Mud";
+			Game.Run("tick 1");
+			Assert.Equal("MUD", w.cachedTag);
+			Assert.Equal(0.7f, wc.forwardFriction.stiffness, 2);
+			Assert.Equal(0.2f, wc.sidewaysFriction.stiffness, 2);
+
+			Host.Ground.tag = "Untagged";
+			Host.Ground.sharedMaterial = new PhysicMaterial();
+			Host.Ground.sharedMaterial.dynamicFriction = 0f;
+			w.serviceMode = true;
+			Game.Run("tick 1");
+			Assert.Equal(0.5f, wc.forwardFriction.stiffness, 2);
+			Assert.Equal(1f, wc.forwardFriction.extremumSlip, 3);
+		}
+
+		[Fact]
+		public void SlipRatiosRunZeroToOneUpToThePeakOneToTwoToTheMaxThenGrow()
+		{
+			MethodInfo ratio = typeof(CarWheel).GetMethod("GetWheelSlipRatio", BindingFlags.Instance | BindingFlags.NonPublic);
+			CarWheel w = new GameObject("Wheel").AddComponent<CarWheel>();
+			System.Func<float, float> r = delegate(float slip) { return (float)ratio.Invoke(w, new object[] { slip, 1f, 2f }); };
+			Assert.Equal(0.5f, r(0.5f));
+			Assert.Equal(1.5f, r(1.5f));
+			Assert.Equal(3f, r(3f));
+			Assert.Equal(-1.5f, r(-1.5f));
+		}
+
+		[Fact]
+		public void ThePlayersGroundedWheelsPushTheCarDown()
+		{
+			Game.InGame("press Forward", "tick 20");
+			Rigidbody body = Motorcycle_Controller.playerCar.body;
+			body.transform.position += Vector3.up * 0.04f;
+			Game.Run("tick 1");
+			// Gravity alone gives -0.2 m/s in a step; the wheels' downforce pulls harder.
+			Assert.True(body.velocity.y < -0.5f);
+			Motorcycle_Controller.playerCar._in_gravity = false;
+			body.transform.position = new Vector3(body.transform.position.x, 0.04f, body.transform.position.z);
+			body.velocity = new Vector3(body.velocity.x, 0f, body.velocity.z);
+			Game.Run("tick 1");
+			Assert.Equal(-0.196f, body.velocity.y, 2);
+		}
+
+		static Skidmarks Marks(int max)
+		{
+			GameObject go = new GameObject("Skidmarks");
+			go.SetActive(false);
+			go.AddComponent<MeshFilter>();
+			Skidmarks s = go.AddComponent<Skidmarks>();
+			s.maxMarks = max;
+			go.SetActive(true);
+			return s;
+		}
+
+		[Fact]
+		public void SkidmarksBuildQuadsFromMarksWithTheirPredecessor()
+		{
+			Game.Start();
+			Skidmarks s = Marks(256);
+			int a = s.AddSkidMark(Vector3.zero, Vector3.up, 1f, 0.4f, -1);
+			int b = s.AddSkidMark(Vector3.forward, Vector3.up, 2f, 0.4f, a);
+			Assert.Equal(-1, s.AddSkidMark(Vector3.forward * 2, Vector3.up, -0.5f, 0.4f, b));
+			Assert.Equal(2, s.AddSkidMark(Vector3.forward * 2, Vector3.up, 1f, 0.4f, b));
+			Game.Run("tick 1");
+			Mesh mesh = s.GetComponent<MeshFilter>().mesh;
+			Assert.Equal(8, mesh.vertices.Length);
+			Assert.Equal(12, mesh.triangles.Length);
+			Assert.Equal(new Vector3(-0.2f, 0.02f, 1f), mesh.vertices[2]);
+			Assert.Equal(1f, mesh.colors[2].a);
+		}
+
+		[Fact]
+		public void TheRingKeepsTheNewestMarksAndFadesTheOldest()
+		{
+			Game.Start();
+			Skidmarks s = Marks(8);
+			int last = -1;
+			for (int i = 0; i < 12; i++) last = s.AddSkidMark(Vector3.forward * i, Vector3.up, 1f, 0.4f, last);
+			Assert.Equal(11, last);
+			Game.Run("tick 1");
+			Mesh mesh = s.GetComponent<MeshFilter>().mesh;
+			// Marks 6..11 keep their predecessor 5..10 in the ring; the ring's start, 4, fades from 0 to 1 at 8.
+			Assert.Equal(24, mesh.vertices.Length);
+			float[] alphas = new float[6];
+			for (int q = 0; q < 6; q++) alphas[q] = mesh.colors[q * 4 + 2].a;
+			System.Array.Sort(alphas);
+			Assert.Equal(new float[] { 0.25f, 0.5f, 0.75f, 1f, 1f, 1f }, alphas);
+		}
+
+		[Fact]
+		public void ABillboardHitHidesItEightSecondsPlaysItsClipAndPuffs()
+		{
+			Game.InGame("goto 30 -35");
+			GameObject board = GameObject.Find("Billboard");
+			string s = Game.Run("enter Billboard", "tick 1");
+			Assert.Contains("[Sound] billboard_smash", s);
+			Assert.False(board.renderer.enabled);
+			Assert.Contains(Object.FindObjectsOfType(typeof(Puff)), p => Vector3.Distance(((Puff)p).transform.position, new Vector3(30f, 0f, -35f)) < 2f);
+			Game.Run("tick 250", "enter Billboard", "tick 300");
+			Assert.False(board.renderer.enabled);
+			Game.Run("tick 110");
+			Assert.True(board.renderer.enabled);
+			Vector3 toCamera = CamEffects.currentCamera.transform.position - board.transform.position;
+			Assert.True(Vector3.Angle(board.transform.forward, toCamera) < 1f || Vector3.Angle(-board.transform.forward, toCamera) < 1f);
+		}
+
+		[Fact]
+		public void MissionVoicesPlayAtTheirVolumeAndNotWithoutAManager()
+		{
+			Game.InGame();
+			MissionManager.playClip(MissionManager.MissionSounds.woo);
+			AudioSource voice = MissionManager.self.mySource;
+			Assert.Equal("woo", voice.clip.name);
+			Assert.Equal(0.44f, voice.volume);
+			Assert.True(voice.isPlaying);
+			Object.DestroyImmediate(MissionManager.self.gameObject);
+			MissionManager.playClip(MissionManager.MissionSounds.hey);
+			Assert.DoesNotContain("[Sound] hey", Game.Run());
+		}
+
+		[Fact]
+		public void TheLoadingBarFogMirrorKeptObjectAndGizmo()
+		{
+			Game.Start("click StuntMap", "tick 2");
+			UISlider bar = GameObject.Find("LoadingBar").GetComponent<UISlider>();
+			Assert.Equal(0.3f, bar.value, 3);
+			Game.Run("tick 1");
+			Assert.Equal(0.6f, bar.value, 3);
+			Game.Run("tick 60");
+
+			FogProbe probe = CamEffects.currentCamera.gameObject.AddComponent<FogProbe>();
+			Game.Run("tick 1");
+			Assert.True(probe.fogWhileRendering);
+			Assert.False(RenderSettings.fog);
+
+			Transform mirror = GameObject.Find("Mirror").transform, target = GameObject.Find("MirrorTarget").transform;
+			Assert.Equal(Quaternion.LookRotation(mirror.localPosition - target.localPosition), mirror.localRotation);
+
+			GameObject.Find("StreetLamp").SetActive(false);
+			Game.Run("tick 1");
+			Assert.NotNull(GameObject.Find("StreetLamp"));
+
+			GameObject gizmo = GameObject.Find("GizmoMarker");
+			gizmo.GetComponent<GizmoObject>().GSize = 2f;
+			gizmo.SendMessage("OnDrawGizmos");
+			Assert.Equal(Color.white, Gizmos.color);
+			Assert.Equal(new Vector3(12f, 2f, 12f), Gizmos.matrix.MultiplyPoint(Vector3.one));
+		}
+	}
+}

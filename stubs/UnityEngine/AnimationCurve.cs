@@ -62,14 +62,6 @@ namespace UnityEngine
 		}
 
 		// The index of the new key, or -1 when a key already holds that time.
-		public int AddKey(float time, float value)
-		{
-			int i = 0;
-			while (i < m_Keys.Count && m_Keys[i].time < time) i++;
-			if (i < m_Keys.Count && m_Keys[i].time == time) return -1;
-			m_Keys.Insert(i, new Keyframe(time, value));
-			return i;
-		}
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{

@@ -25,9 +25,7 @@ namespace UnityEngine
 	{
 		internal string levelName;
 		internal float progressValue;
-		internal bool done;
 
 		public float progress { get { return progressValue; } }
-		public bool isDone { get { return done; } }
 	}
 }

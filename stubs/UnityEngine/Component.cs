@@ -63,10 +63,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in Runtime.coroutines) if (c.owner == this) c.done = true;
-		}
 	}
 
 	public class Coroutine

@@ -84,6 +84,5 @@ namespace UnityEngine
 		public void Resume() { stopped = false; }
 		public bool FindClosestEdge(out NavMeshHit hit) { hit = new NavMeshHit(); return false; }
 		public void SetLayerCost(int layer, float cost) { layerCosts[layer] = cost; }
-		public float GetLayerCost(int layer) { float c; return layerCosts.TryGetValue(layer, out c) ? c : 1f; }
 	}
 }

@@ -86,11 +86,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

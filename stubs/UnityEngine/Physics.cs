@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
 	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
@@ -50,15 +49,13 @@ namespace UnityEngine
 				w.hit.point = w.transform.position - Vector3.up * w.radius;
 				w.hit.normal = Vector3.up;
 				w.hit.force = body.mass * -gravity.y / wheels.Length;
-				w.hit.forwardDir = fwd;
-				w.hit.sidewaysDir = side;
 				w.hit.forwardSlip = (w.motorTorque - Mathf.Sign(speed) * Mathf.Abs(w.brakeTorque)) / w.radius / w.hit.force;
 				w.hit.sidewaysSlip = lateral / Mathf.Max(1f, Mathf.Abs(speed));
 			}
 			Vector3 v = body.velocity + body.force / body.mass * dt;
 			body.force = Vector3.zero;
 			if (body.isKinematic) return;
-			if (body.useGravity) v += gravity * dt;
+			v += gravity * dt;
 			if (grounded.Count > 0)
 			{
 				speed = Vector3.Dot(v, fwd);
@@ -91,19 +88,8 @@ namespace UnityEngine
 		public Vector3 angularVelocity = Vector3.zero;
 		public float mass = 1f;
 		public bool isKinematic;
-		public bool useGravity = true;
 		public RigidbodyConstraints constraints;
 		internal Vector3 force = Vector3.zero;
-
-		public void AddForce(Vector3 f) { force += f; }
-
-		public void AddForce(Vector3 f, ForceMode mode)
-		{
-			if (mode == ForceMode.VelocityChange) velocity += f;
-			else if (mode == ForceMode.Impulse) velocity += f / mass;
-			else if (mode == ForceMode.Acceleration) force += f * mass;
-			else force += f;
-		}
 
 		public void AddForceAtPosition(Vector3 f, Vector3 position) { force += f; }
 
@@ -113,8 +99,6 @@ namespace UnityEngine
 	public class PhysicMaterial : Object
 	{
 		public float dynamicFriction = 0.6f;
-		public float staticFriction = 0.6f;
-		public float bounciness;
 	}
 
 	public class Collider : Component
@@ -163,8 +147,6 @@ namespace UnityEngine
 		public Collider collider;
 		public Vector3 point;
 		public Vector3 normal;
-		public Vector3 forwardDir;
-		public Vector3 sidewaysDir;
 		public float force;
 		public float forwardSlip;
 		public float sidewaysSlip;

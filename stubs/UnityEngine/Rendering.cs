@@ -77,8 +77,6 @@ namespace UnityEngine
 	{
 		public float orthographicSize = 5f;
 		public bool orthographic;
-		public float fieldOfView = 60f;
-		public float depth;
 
 		public static Camera main
 		{

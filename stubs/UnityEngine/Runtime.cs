@@ -220,7 +220,7 @@ namespace UnityEngine
 					bool engineType = t.Assembly == typeof(Object).Assembly;
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						if (bookkeeping.Contains(f.Name) || f.IsInitOnly || f.IsNotSerialized) continue;
+						if (bookkeeping.Contains(f.Name) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 						if (!engineType && !f.IsPublic && f.GetCustomAttribute(typeof(SerializeField)) == null) continue;
 						f.SetValue(pair.Value, MapValue(f.GetValue(pair.Key), map));
 					}
@@ -319,7 +319,6 @@ namespace UnityEngine
 			Application.loadedLevelName = op.levelName;
 			levels[op.levelName]();
 			op.progressValue = 1f;
-			op.done = true;
 			foreach (MonoBehaviour mb in Behaviours())
 				if (mb && mb.isActiveAndEnabled) Invoke(mb, "OnLevelWasLoaded", levelOrder.IndexOf(op.levelName));
 		}

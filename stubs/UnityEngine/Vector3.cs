@@ -111,13 +111,6 @@ namespace UnityEngine
 			return zero;
 		}
 
-		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-		{
-			float sqr = Dot(onNormal, onNormal);
-			if (sqr < Mathf.Epsilon) return zero;
-			return onNormal * (Dot(vector, onNormal) / sqr);
-		}
-
 		// Unsigned angle in degrees between the two directions.
 		public static float Angle(Vector3 from, Vector3 to)
 		{

@@ -34,6 +34,9 @@ namespace Tests
 			Assert.Contains(cars, ai => ai.currentGroup == 1);
 			AIHandler first = Driving();
 			Assert.Equal(1f, first.CarControlScript.motorInput);
+			// Measured along the path taken when the destination was set, from where the car stood then.
+			float left = Vector3.Distance(first.transform.position, first.NavAgent.destination);
+			Assert.InRange(first.NavGPS.DistToNextCorner, left - 20f, left + 20f);
 			Vector3 before = first.transform.position;
 			Game.Run("tick 50");
 			Assert.True(Vector3.Distance(before, first.transform.position) > 1f);

@@ -251,6 +251,8 @@ namespace Example
 
 			Mission("Airport", 1, 0f, 30f, 0f, 200f, 60f);
 			Mission("Harbour", 2, -40f, -60f, -300f, -60f, 45f);
+			Mission("Station", 3, 120f, -60f, 120f, -260f, 50f);
+			Mission("Stadium", 4, -120f, -200f, 100f, -200f, 50f);
 		}
 
 		static void Mission(string name, int n, float x, float z, float endX, float endZ, float time)

@@ -159,6 +159,7 @@ public class Instructor : MonoBehaviour {
                 if (distMoved < 44f) {
                     distanceDriven += distMoved;
                 }
+                lastPos = tempPos;
 
                 // Flush when the total crosses a 100 m boundary, e.g. 1299 to 1301 gives 12 to 13.
                 int newDist = Mathf.FloorToInt(distanceDriven / 100f);
@@ -242,7 +243,6 @@ public class Instructor : MonoBehaviour {
                 // on the next check.
                 if (firstFrame || !showingMessage) {
                     lastDistance = distanceDriven;
-                    lastPos = tempPos;
                     lastNosCount = nosCount1;
                     // lastNosCount1 holds the type 1 count and lastNosCount3 the type 3 count,
                     // which match the coin types cars 3 and 6 use.
@@ -480,7 +480,7 @@ public class Instructor : MonoBehaviour {
             GoogleAnalytics.Instance.LogEvent("Vechile:", "Player chose car " + inCar);
             GameManager.Instance.carChanged();
         } else {
-            if (self != null) { self.currentTime = 0f; }
+            if (self != null && !showingUnlock) { self.currentTime = 0f; }
             GoogleAnalytics.Instance.LogEvent("Vechile:", "Player chose LOCKED car " + inCar);
             // While an unlock message is showing, these flashes are dropped.
             flash(string.Empty);
@@ -503,7 +503,7 @@ public class Instructor : MonoBehaviour {
             numCoins = CollectyCoin.getNumCollectedCoins(3);
         }
         
-        return isCarUnlocked(inCar, numCoins, distanceDriven);
+        return isCarUnlocked(inCar, numCoins, distanceDriven, CollectyCoin.numCompleteMissions);
     }
 
     public static void stopFlashing() {

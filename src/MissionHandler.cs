@@ -225,10 +225,14 @@ public class MissionHandler : MonoBehaviour
 					{
 						spr = MinimapManager.MarkerSprites.ng_tex_4star_twostar_other;
 					}
-					else
+					else if(star2 && star3)
 					{
 						// Reached when stars 2 and 3 are both set.
 						spr = MinimapManager.MarkerSprites.ng_tex_4star_threestar;
+					}
+					else
+					{
+						spr = MinimapManager.MarkerSprites.ng_tex_4star_onestar;
 					}
 				}
 			}
@@ -378,9 +382,13 @@ public class MissionHandler : MonoBehaviour
 				{
 					newType = CompletionTypes.OtherTwoStar;
 				}
-				else
+				else if(star2 && star3)
 				{
 					newType = CompletionTypes.ThreeStar;
+				}
+				else
+				{
+					newType = CompletionTypes.OneStar;
 				}
 				
 			}

@@ -31,10 +31,10 @@ public class Screen_Manager : MonoBehaviour
 	/// </summary>
 	public void Screen_MainGame(bool isStunt)
 	{
-		currentlyStunt = isStunt;
 		GameManager.levelWasSelected = true;
 		if (GameManager.Instance.ass == null)
 		{
+			currentlyStunt = isStunt;
 			// Set before the level's objects wake, as TrafficManager.Awake reads it.
 			GameManager.Instance.playerInGame = true;
 			GameManager.Instance.ass = Application.LoadLevelAsync("City");

@@ -69,6 +69,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ALateAndFlippedRunSavesAndShowsOneStar()
+		{
+			Begin("personpoint2", "goto -40 -70");
+			string s = Game.Run("flip", "tick 5", "send Reset OnPress true", "tick 2400", "enter endpoint", "tick 100", "show");
+			Assert.Equal((int)MissionHandler.CompletionTypes.OneStar, Saved("Harbour"));
+			Assert.Contains("[marker] ng_tex_4star_onestar", s);
+		}
+
+		[Fact]
 		public void ACancelledMissionEarnsNothing()
 		{
 			Begin();

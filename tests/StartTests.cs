@@ -8,13 +8,14 @@ namespace Tests
 		[Fact]
 		public void DrivingFromTheIntroShowsSpeedDistanceAndTheBackScreen()
 		{
-			string s = Game.Start("click StuntMap", "tick 100", "show", "press Forward", "tick 150", "release Forward", "show", "key Escape", "tick 2", "show");
+			string s = Game.Start("click StuntMap", "click DriftMap", "tick 100", "show", "press Forward", "tick 150", "release Forward", "show", "key Escape", "tick 2", "show");
 			Assert.Contains("User chose stunt map", s);
 			Assert.Contains("[GameManager] vehicle 0", s);
 			Assert.Matches(@"\[Speedometer\] [1-9]\d+ km/h", s);
 			Assert.Matches(@"\[DistanceLabel\] \[FFFFFF\]0\.0[1-9] km", s);
 			Assert.Contains("[Screen] BackScreen opened", s);
 			Assert.Equal(0.01f, Time.timeScale);
+			Assert.True(Screen_Manager.currentlyStunt);
 			Assert.Equal(0, Host.Exceptions);
 		}
 

@@ -55,6 +55,29 @@ namespace Tests
 		}
 
 		[Fact]
+		public void DrivingDuringAMissionAddsOnlyTheWayDriven()
+		{
+			Game.InGame("tick 250", "goto 0 22", "tick 30", "enter personpoint1", "tick 5", "click MissionStarter", "tick 40");
+			float start = Instructor.distanceDriven;
+			Vector3 from = Motorcycle_Controller.playerCar.transform.position;
+			Game.Run("press Forward", "tick 200");
+			float moved = (Motorcycle_Controller.playerCar.transform.position - from).magnitude;
+			Assert.InRange(Instructor.distanceDriven - start, moved - 6f, moved);
+		}
+
+		[Fact]
+		public void MessagesAfterAnUnlockStillShowAndFourMissionsUnlockCarFive()
+		{
+			string s = Game.StartWith(Prefs("mission_Airport=5\nmission_Harbour=5\nmission_Station=5\nmission_Stadium=5"), "click StuntMap", "tick 60", "key U", "tick 20", "press Forward", "tick 400", "release Forward", "trycar 2", "tick 200");
+			Assert.Contains("Vehicle unlocked!", s);
+			Assert.Contains("(CarButton1 hidden)", s);
+			s = Game.Run("trycar 2", "enter MinefieldStart", "tick 200");
+			Assert.Contains("LOCKED!", s);
+			Assert.Contains("Avoid hidden mines", s);
+			Assert.Contains("vehicle 5 (Car5) selected", Game.Run("trycar 5"));
+		}
+
+		[Fact]
 		public void AnUnlockShowsOnlyOnCrossingItsThreshold()
 		{
 			string s = Game.StartWith(Prefs("distance_driven=6000\ncoins_collected_0=9"), "click StuntMap", "tick 60", "press Forward", "tick 100");
@@ -84,11 +107,11 @@ namespace Tests
 			Assert.True(Instructor.carUnlocked(3));
 			Assert.False(Instructor.carUnlocked(6));
 			Assert.False(Instructor.carUnlocked(2));
-			Assert.Equal(2, CollectyCoin.numMissions);
+			Assert.Equal(4, CollectyCoin.numMissions);
 			Assert.Equal(0, CollectyCoin.numCompleteMissions);
 			string s = Game.Run("trycar 6", "trycar 5");
 			Assert.Contains("[66FF66]7[-]/[66FF66]3[-]", s);
-			Assert.Contains("missions to unlock! ([66CCFF]0[-]/[66CCFF]2[-]", s);
+			Assert.Contains("missions to unlock! ([66CCFF]0[-]/[66CCFF]4[-]", s);
 		}
 
 		[Fact]

@@ -313,6 +313,7 @@ namespace Example
 			{
 				WaypointHandler w = Add<WaypointHandler>(Obj("Waypoint0_" + i, tm, 250f, -200f + 100f * i));
 				w.GroupID = 0;
+				w.transform.eulerAngles = new Vector3(0f, -90f, 0f);	// with the spawn's 90 a car faces +z, along the road (group 1's 0 gives +x)
 				w.PosID = i;
 			}
 			for (int i = 0; i < 5; i++)

@@ -198,6 +198,8 @@ public class TrafficManager : MonoBehaviour
 			{
 				TrafficData[i].RepositionVehicle(TrafficSpawnPoints[ TrafficSpawnID ].SelfCachedPosition, Quaternion.Euler(TrafficSpawnPoints[ TrafficSpawnID ].transform.rotation.eulerAngles + new Vector3( 0, 90, 0 )));
 				TrafficData[i].LastWaypointData( TrafficSpawnPoints[ TrafficSpawnID ].GroupID, TrafficSpawnPoints[ TrafficSpawnID ].GetInstanceID(), i );
+				TrafficData[i].TrafficVehicle.GetComponent<AIHandler>().currentWaypoint = TrafficSpawnPoints[ TrafficSpawnID ].PosID;
+				TrafficData[i].TrafficVehicle.GetComponent<AIHandler>().forceUpdatePath = true;
 				TrafficData[i].SetVehicleActive(true);
 				CurActiveTraffic++;
 				break;

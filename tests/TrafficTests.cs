@@ -18,14 +18,14 @@ namespace Tests
 		static AIHandler Driving()
 		{
 			foreach (AIHandler ai in ActiveTraffic())
-				if (ai.NavAgent.destination != Vector3.zero && ai.currentWaypoint < 3) return ai;
+				if (ai.NavAgent.destination != Vector3.zero && ai.currentWaypoint < 4) return ai;
 			return null;
 		}
 
 		[Fact]
 		public void CarsSpawnNearDriveToTheirGroupsNextWaypointAndDespawnFar()
 		{
-			Game.InGame("tick 400");
+			Game.InGame("tick 150");
 			List<AIHandler> cars = ActiveTraffic();
 			Assert.NotEmpty(cars);
 			Assert.Equal(cars.Count, TrafficManager.Instance.CurActiveTraffic);
@@ -45,6 +45,27 @@ namespace Tests
 			Game.Run("goto 900 -900", "tick 5");
 			Assert.Empty(ActiveTraffic());
 			Assert.Equal(0, TrafficManager.Instance.CurActiveTraffic);
+		}
+
+		[Fact]
+		public void ACarSpawnedAtAMiddleWaypointHeadsOnToTheNextFacingAlongItsRoad()
+		{
+			// Cars that drove from the start are despawned, so the car placed at 0_3 (the only spawn point in range) is
+			// likely one of them, with its old destination.
+			Game.InGame("goto 900 -900", "tick 5", "goto 250 -150");
+			List<AIHandler> before = ActiveTraffic();
+			AIHandler car = null;
+			for (int frame = 0; frame < 1000 && car == null; frame++)
+			{
+				Game.Run("tick 1");
+				List<AIHandler> now = ActiveTraffic();
+				car = now.Find(ai => !before.Contains(ai));
+				before = now;
+			}
+			Game.Run("tick 1");
+			Assert.Equal(0f, Vector3.Distance(new Vector3(250f, 0f, 100f), car.transform.position), 0);
+			Assert.Equal(TrafficManager.Instance.posForWaypoint(0, 4), car.NavAgent.destination);
+			Assert.Equal(0f, Vector3.Distance(Vector3.forward, car.transform.forward), 1);
 		}
 
 		[Fact]
@@ -84,7 +105,7 @@ namespace Tests
 		[Fact]
 		public void AReEnabledCarKeepsItsWaypoint()
 		{
-			Game.InGame("tick 400");
+			Game.InGame("tick 150");
 			AIHandler ai = Driving();
 			int waypoint = ai.currentWaypoint;
 			ai.forceUpdatePathWithoutIncrement = true;
@@ -110,7 +131,7 @@ namespace Tests
 		[Fact]
 		public void TriggersSetTheObstacleFlagsAndTheHeadOnTurn()
 		{
-			Game.InGame("tick 400");
+			Game.InGame("tick 150");
 			AIHandler ai = Driving();
 			Collider front = Obstacle(ai, new Vector3(0f, 0f, 5f), 180f);
 			ai.ProcessTriggers();

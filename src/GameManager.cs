@@ -37,11 +37,12 @@ public class GameManager : MonoBehaviour
 		selectVehicle(cachedVehicleID + 1);
 		playerInGame = true;
 		carChanged();
+		if (!IAB_Manager.boughtOneThing()) AdHandler.showInterstitial(true);
 	}
 
 	void Update()
 	{
-		if (!playerInGame) return;
+		if (!playerInGame || IAB_Manager.boughtOneThing()) return;
 		interstitialTimer += Time.deltaTime;
 		if (interstitialTimer >= interstitialInterval)
 		{

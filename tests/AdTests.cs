@@ -59,24 +59,21 @@ namespace Tests
 		}
 
 		[Fact]
-		public void InterstitialsPreloadOnceShowWhenReadyAndPreloadTheNextOnDismissal()
+		public void InGameAnInterstitialIsLoadedShownAfterTheIntervalAndLoadedAgainOnDismissalButNotForABuyer()
 		{
-			Game.InGame();
+			Game.Start();
 			AdHandler.showInterstitialIfReady();
 			Assert.False(AdHandler.wait_for_interstitial);
+			Assert.Contains("[AdMob] interstitial loaded (unit interstitial-unit)", Game.Run("click StuntMap", "tick 60"));
 			AdHandler.showInterstitial(true);
-			AdHandler.showInterstitial(true);
-			Assert.True(AdHandler.interstitialLoading);
-			Game.Run("tick 2");
-			Assert.True(AdHandler.interstitialReady);
 			GameManager.Instance.interstitialInterval = 1f;
 			string s = Game.Run("tick 50");
-			Assert.Contains("[AdMob] interstitial shown", s);
-			Assert.Contains("[AdMob] interstitial closed", s);
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(s, "interstitial shown \\(unit interstitial-unit\\)"));
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(s, "interstitial loaded"));
+			Assert.True(s.IndexOf("interstitial loaded") > s.IndexOf("interstitial closed"));
 			Assert.True(AdHandler.interstitialReady);
-			Assert.Single(System.Text.RegularExpressions.Regex.Matches(s, "interstitial shown"));
-			s = Game.Run("tick 50");
-			Assert.Contains("[AdMob] interstitial shown", s);
+			Buy();
+			Assert.DoesNotContain("interstitial shown", Game.Run("tick 100"));
 		}
 
 		[Fact]
@@ -100,9 +97,8 @@ namespace Tests
 		{
 			Game.Start("tick 2");
 			Game.Run();
-			FieldInfo receipts = typeof(IAB_Manager).GetField("purchases", BindingFlags.Static | BindingFlags.NonPublic);
 			Assert.False(IAB_Manager.boughtOneThing());
-			((List<string>)receipts.GetValue(null)).Add("bought_car_2");
+			Buy();
 			Assert.True(Instructor.isCarUnlocked(1, 0, 0f));
 			AdHandler.showAdvert();
 			string s = Game.Run("tick 2");
@@ -111,6 +107,12 @@ namespace Tests
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(s, "banner hidden"));
 			Assert.DoesNotContain("shown", s);
 			Assert.False(AdHandler.bannerIsShowing);
+			Assert.DoesNotContain("interstitial", Game.Run("click StuntMap", "tick 60"));
+		}
+
+		static void Buy()
+		{
+			((List<string>)typeof(IAB_Manager).GetField("purchases", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Add("bought_car_2");
 		}
 	}
 }

@@ -57,7 +57,7 @@ public class AdmobAd {
 			AdmobAdAgent.ReceiveAd();
 			if (!hide) {
 				bannerShowing = true;
-				Debug.Log("[AdMob] banner " + bannerType + " shown at " + where());
+				Debug.Log("[AdMob] banner " + bannerType + " shown at " + where() + " (unit " + bannerID + ")");
 				AdmobAdAgent.AdShown();
 			}
 		});
@@ -67,7 +67,7 @@ public class AdmobAd {
 		if (!bannerLoaded)
 			return;
 		bannerShowing = true;
-		Debug.Log("[AdMob] banner " + bannerType + " shown at " + where());
+		Debug.Log("[AdMob] banner " + bannerType + " shown at " + where() + " (unit " + bannerID + ")");
 		AdmobAdAgent.Later(1, delegate { AdmobAdAgent.AdShown(); });
 	}
 
@@ -108,6 +108,7 @@ public class AdmobAd {
 		}
 		AdmobAdAgent.Later(1, delegate {
 			interstitialLoaded = true;
+			Debug.Log("[AdMob] interstitial loaded (unit " + interstitialID + ")");
 			AdmobAdAgent.ReceiveAdInterstitial();
 			if (!hide)
 				ShowInterstitialAd();
@@ -121,7 +122,7 @@ public class AdmobAd {
 		if (!interstitialLoaded)
 			return;
 		interstitialLoaded = false;
-		Debug.Log("[AdMob] interstitial shown");
+		Debug.Log("[AdMob] interstitial shown (unit " + interstitialID + ")");
 		AdmobAdAgent.Later(1, delegate { AdmobAdAgent.PresentScreenInterstitial(); });
 		AdmobAdAgent.Later(2, delegate {
 			Debug.Log("[AdMob] interstitial closed");

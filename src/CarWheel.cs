@@ -285,7 +285,7 @@ public class CarWheel : MonoBehaviour
 				if( staticFrictionMax > m_wheel.sidewaysFriction.extremumValue && absSidewaysSlip < m_wheel.sidewaysFriction.extremumSlip )
 				{
 					sidewaysFriftionCurve.extremumValue = GetFixedSlope( CarWheelFriction.MCsideways, absSidewaysSlip, m_wheel.sidewaysFriction.extremumSlip, m_wheel.sidewaysFriction.extremumValue, 0 );
-					if( m_wheel.sidewaysFriction.extremumValue > staticFrictionMax )
+					if( sidewaysFriftionCurve.extremumValue > staticFrictionMax )
 						sidewaysFriftionCurve.extremumValue = staticFrictionMax;
 					sidewayFrictionChanged = true;
 				}			
@@ -388,9 +388,9 @@ public class CarWheel : MonoBehaviour
 		// before the curve is evaluated, and the slope is multiplied by it again.
 		float d = ( FixedAsymValue / m_DeltaTimeFactor );
 		
-		float b = CarWheelFriction.GetValue( CarWheelFriction.MCsideways, d, asymSlip );
+		float b = CarWheelFriction.GetValue( Coefs, d, asymSlip );
 		
-		a = CarWheelFriction.GetSlope( CarWheelFriction.MCsideways, absSlip, b + ( absSlip-asymSlip ) * valueFactor ) * m_DeltaTimeFactor;
+		a = CarWheelFriction.GetSlope( Coefs, absSlip, b + ( absSlip-asymSlip ) * valueFactor ) * m_DeltaTimeFactor;
 
 		return a;
 	}

@@ -79,8 +79,8 @@ public class Skidmarks : MonoBehaviour
 			if( markOLast.lastIndex == -1 )
 			{
 				markOLast.tangent = markO.tangent;
-				markOLast.posl = markO.pos + side * width * 0.5f;
-				markOLast.posr = markO.pos - side * width * 0.5f;
+				markOLast.posl = markOLast.pos + side * width * 0.5f;
+				markOLast.posr = markOLast.pos - side * width * 0.5f;
 			}
 		}
 

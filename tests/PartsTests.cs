@@ -26,6 +26,8 @@ namespace Tests
 			Assert.Equal(0f, wc.brakeTorque);
 			Assert.Equal(1000f, wc.forwardFriction.extremumValue, 1);
 			Assert.Equal(500f, wc.forwardFriction.asymptoteValue, 1);
+			// Straight on, the sideways extremum is the curve's slope at no slip (2418), capped at staticFrictionMax.
+			Assert.Equal(1500f, wc.sidewaysFriction.extremumValue, 1);
 			Assert.Equal(2f * wc.forwardFriction.extremumSlip, wc.forwardFriction.asymptoteSlip, 3);
 			Assert.InRange(w.getForwardSlipRatio(), 0.01f, 1f);
 			Assert.Equal(1f, w.getDriftFactor(), 2);
@@ -41,9 +43,12 @@ namespace Tests
 			Host.Ground.sharedMaterial = new PhysicMaterial();
 			Host.Ground.sharedMaterial.dynamicFriction = 0f;
 			w.serviceMode = true;
+			w.ForwardWheelFriction.gripRange = 0.5f;
 			Game.Run("tick 1");
 			Assert.Equal(0.5f, wc.forwardFriction.stiffness, 2);
 			Assert.Equal(1f, wc.forwardFriction.extremumSlip, 3);
+			// Slip 1.63 is past the asymptote slip 1.5: the forward curve's slope there replaces the asymptote value.
+			Assert.Equal(-59.4f, wc.forwardFriction.asymptoteValue, 1);
 		}
 
 		[Fact]
@@ -98,6 +103,7 @@ namespace Tests
 			Mesh mesh = s.GetComponent<MeshFilter>().mesh;
 			Assert.Equal(8, mesh.vertices.Length);
 			Assert.Equal(12, mesh.triangles.Length);
+			Assert.Equal(new Vector3(-0.2f, 0.02f, 0f), mesh.vertices[0]);
 			Assert.Equal(new Vector3(-0.2f, 0.02f, 1f), mesh.vertices[2]);
 			Assert.Equal(1f, mesh.colors[2].a);
 		}

@@ -45,6 +45,13 @@ namespace Example
 			return go;
 		}
 
+		/// <summary>A button: NGUI reaches the object whose collider is under the finger.</summary>
+		static GameObject Button(GameObject go)
+		{
+			Add<BoxCollider>(go);
+			return go;
+		}
+
 		static GameObject Watch(GameObject go)
 		{
 			watched.Add(go);
@@ -85,9 +92,9 @@ namespace Example
 			for (int i = 0; i < 9; i++) gm.vehiclePrefabs[i] = Vehicle(i);
 
 			GameObject intro = Obj("Intro");
-			Add<IntroClick>(Obj("StuntMap", intro)).isStunt = true;
-			Add<IntroClick>(Obj("DriftMap", intro)).isStunt = false;
-			Add<IntroClick>(Obj("MoreGames", intro)).isMoreGames = true;
+			Add<IntroClick>(Button(Obj("StuntMap", intro))).isStunt = true;
+			Add<IntroClick>(Button(Obj("DriftMap", intro))).isStunt = false;
+			Add<IntroClick>(Button(Obj("MoreGames", intro))).isMoreGames = true;
 			GameObject bar = Obj("LoadingBar", intro);
 			Add<UISlider>(bar);
 			Add<LoadingScroller>(bar);
@@ -101,7 +108,7 @@ namespace Example
 			foreach (mobileHUD_handler.hudButtons b in System.Enum.GetValues(typeof(mobileHUD_handler.hudButtons)))
 			{
 				string name = b.ToString();
-				GameObject button = Obj(char.ToUpper(name[0]) + name.Substring(1), hud);
+				GameObject button = Button(Obj(char.ToUpper(name[0]) + name.Substring(1), hud));
 				if (b == mobileHUD_handler.hudButtons.speedometer || b == mobileHUD_handler.hudButtons.debugBar || b == mobileHUD_handler.hudButtons.debugLarge) Add<UILabel>(button);
 				if (b == mobileHUD_handler.hudButtons.healthbar) Add<UIProgressBar>(button);
 				Add<mobileHUD_handler>(button).curButton = b;
@@ -169,13 +176,13 @@ namespace Example
 			ins.carButton0 = carButtons[0]; ins.carButton1 = carButtons[1]; ins.carButton2 = carButtons[2];
 			ins.carButton3 = carButtons[3]; ins.carButton4 = carButtons[4]; ins.carButton5 = carButtons[5];
 			ins.carButton6 = carButtons[6]; ins.carButton7 = carButtons[7]; ins.carButton8 = carButtons[8];
-			Add<SetAccelerometer>(Obj("TiltButton", ui)).setAccelerometer = true;
-			Add<SetAccelerometer>(Obj("ButtonsButton", ui)).setAccelerometer = false;
+			Add<SetAccelerometer>(Button(Obj("TiltButton", ui))).setAccelerometer = true;
+			Add<SetAccelerometer>(Button(Obj("ButtonsButton", ui))).setAccelerometer = false;
 
 			Add<CObjectManager>(Obj("CObjectManager"));
 			for (int i = 0; i < 3; i++)
 			{
-				GameObject prop = Obj("Prop" + i, null, 20f + 150f * i, 20f);
+				GameObject prop = Watch(Obj("Prop" + i, null, 20f + 150f * i, 20f));
 				Add<MeshRenderer>(prop);
 				Add<CObject>(prop);
 			}
@@ -216,11 +223,11 @@ namespace Example
 			GameObject s = Obj("MissionStarter");
 			MissionStarter st = Add<MissionStarter>(s);
 			Add<AudioSource>(s).clip = new AudioClip("star_blip");
-			st.startObject = Watch(Obj("StartPrompt", s));
+			st.startObject = Watch(MissionButton(Obj("StartPrompt", s)));
 			st.previewObject = Watch(Obj("Preview", s));
 			Add<UISprite>(st.previewObject);
 			st.evalObject = Watch(Hidden(Obj("ResultsPanel", s)));
-			st.cancelObject = Watch(Obj("CancelButton", s));
+			st.cancelObject = Watch(MissionButton(Obj("CancelButton", s)));
 			st.dotObject = Add<UISprite>(Obj("Dot", s));
 			st.arrowObject = Obj("Arrow", s);
 			st.sub_star_on = new GameObject[4]; st.sub_star_off = new GameObject[4];
@@ -253,6 +260,15 @@ namespace Example
 			Mission("Harbour", 2, -40f, -60f, -300f, -60f, 45f);
 			Mission("Station", 3, 120f, -60f, 120f, -260f, 50f);
 			Mission("Stadium", 4, -120f, -200f, 100f, -200f, 50f);
+		}
+
+		/// <summary>The player's mission buttons: a click tells MissionStarter, as NGUI's UIButtonMessage does.</summary>
+		static GameObject MissionButton(GameObject go)
+		{
+			UIButtonMessage message = Add<UIButtonMessage>(Button(go));
+			message.target = go.transform.parent.gameObject;
+			message.functionName = "OnClick";
+			return go;
 		}
 
 		static void Mission(string name, int n, float x, float z, float endX, float endZ, float time)
@@ -348,6 +364,7 @@ namespace Example
 			gps.SelfAI = ai;
 			GameObject hi = Obj("HighQuality", car);
 			GameObject lo = Obj("LowQuality", car);
+			if (culled) { Watch(hi); Watch(lo); }
 			MeshFilter hiMesh = Add<MeshFilter>(hi);
 			hiMesh.sharedMesh = new Mesh();
 			MeshFilter loMesh = Add<MeshFilter>(lo);
@@ -387,7 +404,7 @@ namespace Example
 
 		static void BuildExtras(GameObject mainCam)
 		{
-			GameObject board = Obj("Billboard", null, 30f, -30f);
+			GameObject board = Watch(Obj("Billboard", null, 30f, -30f));
 			Add<MeshRenderer>(board);
 			Add<BoxCollider>(board).isTrigger = true;
 			Add<Billboarder>(board);

@@ -20,6 +20,8 @@ namespace Example
 			Console.WriteLine("Commands: tick N, click OBJ, press OBJ, release OBJ, send OBJ MESSAGE [ARG], key KEY, tilt X, trycar N, enter OBJ, leave OBJ, bump OBJ SPEED, goto X Z, flip, show");
 			string line;
 			while ((line = Console.ReadLine()) != null) Run(line);
+			// Unity saves PlayerPrefs when the player quits.
+			PlayerPrefs.Save();
 		}
 
 		/// <summary>A new start of the player: the prefs file, the intro scene and its first frame.</summary>
@@ -46,6 +48,8 @@ namespace Example
 				if (!Command(w)) Console.WriteLine("Unknown command or missing argument: " + line.Trim());
 			}
 			catch (FormatException) { Console.WriteLine("Not a number in: " + line.Trim()); }
+			// As Unity's console logs a script's exception, and the game goes on.
+			catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message + "\n  " + (e.StackTrace ?? string.Empty).Split('\n')[0].Trim()); }
 			Report();
 		}
 
@@ -55,9 +59,9 @@ namespace Example
 			switch (w[0])
 			{
 				case "tick": if (arg == null) return false; Tick(int.Parse(arg)); return true;
-				case "click": if (arg == null) return false; Send(arg, "OnClick", null); return true;
-				case "press": if (arg == null) return false; Send(arg, "OnPress", true); return true;
-				case "release": if (arg == null) return false; Send(arg, "OnPress", false); return true;
+				case "click": if (arg == null) return false; Button(arg, "OnClick", null); return true;
+				case "press": if (arg == null) return false; Button(arg, "OnPress", true); return true;
+				case "release": if (arg == null) return false; Button(arg, "OnPress", false); return true;
 				case "send": if (w.Length < 3) return false; Send(arg, w[2], w.Length > 3 ? Value(w[3]) : null); return true;
 				case "key":
 					KeyCode key;
@@ -68,12 +72,18 @@ namespace Example
 					heldKeys[key] = 10;
 					return true;
 				case "tilt": if (arg == null) return false; Host.SetAcceleration(new Vector3(Number(arg), 0f, 0f)); return true;
-				case "trycar": if (arg == null) return false; Instructor.tryCar(int.Parse(arg)); return true;
+				case "trycar":
+					if (arg == null) return false;
+					int car = int.Parse(arg);
+					// The garage's try buttons are cars 0 to 8.
+					if (car < 0 || car > 8) Console.WriteLine("The garage has cars 0 to 8 only.");
+					else Instructor.tryCar(car);
+					return true;
 				case "enter": if (arg == null) return false; Trigger(arg, "OnTriggerEnter"); return true;
 				case "leave": if (arg == null) return false; Trigger(arg, "OnTriggerExit"); return true;
 				case "bump":
 					if (w.Length < 3 || Car() == null) return w.Length >= 3 && NoCar();
-					GameObject hit = Find(arg);
+					GameObject hit = Nearest(arg);
 					if (hit != null) hit.SendMessage("OnCollisionEnter", new Collision(CarCollider(), Car().transform.forward * Number(w[2])), SendMessageOptions.DontRequireReceiver);
 					return true;
 				case "goto":
@@ -127,21 +137,46 @@ namespace Example
 			return go;
 		}
 
+		/// <summary>Of the active objects of that name, the one nearest the player car, as driving into it would reach.</summary>
+		static GameObject Nearest(string name)
+		{
+			GameObject nearest = Find(name);
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+			{
+				GameObject go = (GameObject)o;
+				if (go.name == name && Distance(go) < Distance(nearest)) nearest = go;
+			}
+			return nearest;
+		}
+
+		static float Distance(GameObject go) { return go == null ? float.MaxValue : Vector3.Distance(go.transform.position, Car().transform.position); }
+
 		static void Send(string target, string message, object value)
 		{
 			GameObject go = Find(target);
 			if (go != null) go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
 		}
 
+		/// <summary>NGUI reaches only an object whose collider is under the finger.</summary>
+		static void Button(string target, string message, object value)
+		{
+			GameObject go = Find(target);
+			if (go == null) return;
+			if (go.GetComponent<Collider>() == null) Console.WriteLine(target + " has no collider: it is not a button.");
+			else go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+		}
+
 		/// <summary>The player car's collider in a trigger: the trigger's object and its rigidbody's get the message.</summary>
 		static void Trigger(string target, string message)
 		{
 			if (Car() == null) { NoCar(); return; }
-			GameObject go = Find(target);
+			GameObject go = Nearest(target);
 			if (go == null) return;
 			Collider car = CarCollider();
-			go.SendMessage(message, car, SendMessageOptions.DontRequireReceiver);
 			Collider own = go.GetComponent<Collider>();
+			// Unity sends no trigger messages for a disabled collider.
+			if (own != null && !own.enabled) return;
+			go.SendMessage(message, car, SendMessageOptions.DontRequireReceiver);
 			Rigidbody body = own != null ? own.attachedRigidbody : null;
 			if (body != null && body.gameObject != go) body.gameObject.SendMessage(message, car, SendMessageOptions.DontRequireReceiver);
 		}
@@ -166,9 +201,11 @@ namespace Example
 			foreach (GameObject go in Level.watched)
 			{
 				if (go == null) continue;
-				bool active = go.activeInHierarchy, was;
+				bool active = go.activeInHierarchy && (go.renderer == null || go.renderer.enabled), was;
 				if (shownObjects.TryGetValue(go, out was) && was == active) continue;
-				if (shownObjects.ContainsKey(go) || active) Console.WriteLine("  (" + go.name + (active ? " shown)" : " hidden)"));
+				// A parked car's quality levels are told by the car's name.
+				string name = go.transform.parent != null && go.transform.parent.GetComponent<CVehicle>() != null ? go.transform.parent.name + "/" + go.name : go.name;
+				if (shownObjects.ContainsKey(go) || active) Console.WriteLine("  (" + name + (active ? " shown)" : " hidden)"));
 				shownObjects[go] = active;
 			}
 		}
@@ -204,6 +241,14 @@ namespace Example
 			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Renderer)))
 				if (((Renderer)o).name == "GPSDot(Clone)" && ((Renderer)o).enabled) dots++;
 			if (dots > 0) Console.WriteLine("  [gps] " + dots + " dots to the goal");
+			int puffs = 0;
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Puff)))
+				if (((Puff)o).renderer.enabled && o.name.EndsWith("(Clone)")) puffs++;
+			Console.WriteLine("  [puffs] " + puffs + " in view");
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Mine)))
+				Console.WriteLine("  [mine] " + ((Mine)o).name + " at " + ((Mine)o).transform.position + (((Mine)o).renderer.enabled ? " shows" : " hidden"));
+			GameObject board = GameObject.Find("Billboard");
+			if (board != null) Console.WriteLine("  [billboard] heading " + Mathf.RoundToInt(board.transform.eulerAngles.y));
 			if (Car() != null)
 				Console.WriteLine("  car " + Car().name + " at " + Car().transform.position + " heading " + Mathf.RoundToInt(Car().transform.eulerAngles.y) + " speed " + (Car().body.velocity.magnitude * 3.6f).ToString("0", CultureInfo.InvariantCulture) + " km/h");
 		}

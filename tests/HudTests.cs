@@ -100,7 +100,7 @@ namespace Tests
 		[Fact]
 		public void EscapeDoesNothingWhileTheResultsAreOpen()
 		{
-			Game.InGame("tick 250", "goto 0 22", "tick 30", "enter personpoint1", "tick 5", "click MissionStarter", "tick 40", "enter endpoint", "tick 10");
+			Game.InGame("tick 250", "goto 0 22", "tick 30", "enter personpoint1", "tick 5", "click StartPrompt", "tick 40", "enter endpoint", "tick 10");
 			Assert.True(MissionStarter.self.doingEval);
 			string s = Game.Run("key Escape", "tick 2");
 			Assert.DoesNotContain("Opened backscreen", s);

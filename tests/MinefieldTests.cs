@@ -17,7 +17,7 @@ namespace Tests
 			Assert.Equal(MineField.self.numMines, Mines().Count);
 			Assert.All(Mines(), m => Assert.False(m.renderer.enabled));
 			Mine first = Mines()[0];
-			s = Game.Run("enter mine_source(Clone)", "tick 2");
+			s = Game.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "goto {0} {1}", first.transform.position.x, first.transform.position.z), "enter mine_source(Clone)");
 			Assert.Contains("Hit a mine!  Total: [-][FFFFFF]1", s);
 			Assert.True(first.asploded && first.renderer.enabled);
 			Assert.Equal(20f, Motorcycle_Controller.playerCar.body.velocity.magnitude, 0);

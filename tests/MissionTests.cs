@@ -8,7 +8,7 @@ namespace Tests
 		// Drives up to the passenger of the Airport mission, starts it and lets the car settle on the road.
 		static string Begin(string mission = "personpoint1", string position = "goto 0 22")
 		{
-			return Game.InGame("tick 250", position, "tick 30", "enter " + mission, "tick 5", "click MissionStarter", "tick 40");
+			return Game.InGame("tick 250", position, "tick 30", "enter " + mission, "tick 5", "click StartPrompt", "tick 40");
 		}
 
 		static int Saved(string name) { return PlayerPrefs.GetInt("mission_" + name, 0); }
@@ -25,7 +25,7 @@ namespace Tests
 			Assert.Contains("Completed: [66CCFF]0[-]/[66CCFF]4[-]", s);
 			Assert.Contains("[marker] ng_tex_4star_nostar", s);
 
-			s = Game.Run("click MissionStarter");
+			s = Game.Run("click StartPrompt");
 			Transform car = Motorcycle_Controller.playerCar.transform, cam = CamSmoothFollow.self.transform;
 			Assert.Equal(5f, Motorcycle_Controller.playerCar.body.velocity.magnitude, 3);
 			Assert.Equal(GameObject.Find("MissionAirport").transform.Find("startpoint").position.z, car.position.z, 3);
@@ -61,7 +61,7 @@ namespace Tests
 		[Fact]
 		public void RunningOutOfTimeCostsTheTimeStarOnce()
 		{
-			Begin("personpoint2", "goto -40 -70");
+			Begin("personpoint2", "goto -40 -65");
 			string s = Game.Run("tick 2400", "enter endpoint", "tick 100");
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(s, "Too slow!"));
 			Assert.Contains("Time Bonus [FF4444]lost![-]", s);
@@ -71,7 +71,7 @@ namespace Tests
 		[Fact]
 		public void ALateAndFlippedRunSavesAndShowsOneStar()
 		{
-			Begin("personpoint2", "goto -40 -70");
+			Begin("personpoint2", "goto -40 -65");
 			string s = Game.Run("flip", "tick 5", "send Reset OnPress true", "tick 2400", "enter endpoint", "tick 100", "show");
 			Assert.Equal((int)MissionHandler.CompletionTypes.OneStar, Saved("Harbour"));
 			Assert.Contains("[marker] ng_tex_4star_onestar", s);
@@ -81,7 +81,7 @@ namespace Tests
 		public void ACancelledMissionEarnsNothing()
 		{
 			Begin();
-			string s = Game.Run("click MissionStarter", "tick 120");
+			string s = Game.Run("click CancelButton", "tick 120");
 			Assert.Contains("Mission [FF4444]cancelled![-]", s);
 			Assert.Contains("[Sound] toobad", s);
 			Assert.Equal(0, Saved("Airport"));
@@ -93,7 +93,7 @@ namespace Tests
 		{
 			string prefs = System.IO.Path.GetTempFileName();
 			System.IO.File.WriteAllText(prefs, "mission_Airport=" + (int)MissionHandler.CompletionTypes.OtherTwoStar);
-			Game.StartWith(prefs, "click StuntMap", "tick 250", "goto 0 22", "tick 30", "enter personpoint1", "tick 5", "click MissionStarter", "tick 40");
+			Game.StartWith(prefs, "click StuntMap", "tick 250", "goto 0 22", "tick 30", "enter personpoint1", "tick 5", "click StartPrompt", "tick 40");
 			Game.Run("flip", "tick 5", "send Reset OnPress true", "tick 40", "enter endpoint", "tick 10");
 			Assert.Equal((int)MissionHandler.CompletionTypes.ThreeStar, Saved("Airport"));
 			Assert.Contains("mission_Airport=4", System.IO.File.ReadAllText(prefs));

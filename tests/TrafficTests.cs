@@ -203,7 +203,7 @@ namespace Tests
 			Assert.Equal(start, parked.transform.position);
 
 			parked.transform.position = start + Vector3.right * 5f;
-			Game.Run("tick 250", "goto 0 22", "tick 30", "enter personpoint1", "tick 5", "click MissionStarter");
+			Game.Run("tick 250", "goto 0 22", "tick 30", "enter personpoint1", "tick 5", "click StartPrompt");
 			Assert.Equal(start, parked.transform.position);
 		}
 

@@ -57,7 +57,7 @@ namespace Tests
 		[Fact]
 		public void DrivingDuringAMissionAddsOnlyTheWayDriven()
 		{
-			Game.InGame("tick 250", "goto 0 22", "tick 30", "enter personpoint1", "tick 5", "click MissionStarter", "tick 40");
+			Game.InGame("tick 250", "goto 0 22", "tick 30", "enter personpoint1", "tick 5", "click StartPrompt", "tick 40");
 			float start = Instructor.distanceDriven;
 			Vector3 from = Motorcycle_Controller.playerCar.transform.position;
 			Game.Run("press Forward", "tick 200");

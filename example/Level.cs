@@ -313,7 +313,6 @@ namespace Example
 			GameObject end = Obj("MinefieldEnd", null, -200f, 240f);
 			Add<BoxCollider>(end).isTrigger = true;
 			Add<MinefieldStartEnd>(end).isStart = false;
-			Add<PoolManager>(Obj("PoolManager"));
 			GameObject puff = Obj("puff_source");
 			Add<MeshRenderer>(puff);
 			Add<Puff>(puff);

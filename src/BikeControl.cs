@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The bike's input and health, as CarMain is for a car. The keys are written to the bike's
+/// The bike's input, as CarMain is for a car. The keys are written to the bike's
 /// CarControl each fixed step (tilt steers when CarMain.accelerometerControls).
 /// </summary>
 public class BikeControl : MonoBehaviour {
@@ -10,9 +10,7 @@ public class BikeControl : MonoBehaviour {
 
 	public bool enableCarReset = true;
 	public bool healthEnabled = true;
-	public float maxHealth = 100f;
 
-	private float health;
 	private CarControl carControl;
 
 	private bool forwardKey;
@@ -23,17 +21,10 @@ public class BikeControl : MonoBehaviour {
 
 	void Awake () {
 		Instance = this;
-		health = maxHealth;
 	}
 
 	void Start () {
 		carControl = GetComponent<CarControl>();
-	}
-
-	public void damage (float amount) {
-		if (healthEnabled) {
-			health = Mathf.Max(0f, health - amount);
-		}
 	}
 
 	/// <summary>

@@ -74,8 +74,7 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public void displayPrefab(GameObject inPrefab)
 	{
-		GameObject parent = uiRoot != null ? uiRoot : GameObject.Find("UIRoot");
-		GameObject copy = NGUITools.AddChild(parent, inPrefab);
+		GameObject copy = NGUITools.AddChild(uiRoot, inPrefab);
 		shownPrefabs.Add(copy);
 		Debug.Log("[Screen] " + inPrefab.name + " opened");
 	}

@@ -510,8 +510,7 @@ public class Instructor : MonoBehaviour {
         if(self == null) {
             return;
         }
-        // A short remaining time plus a forced check lets the next grounded pass hide the lines
-        // and restore the labels.
+        // The lines clear after two countdown steps (about 0.4 s); the forced check refreshes the labels now.
         self.currentTime = 0.28f;
         skip_timer_once = true;
     }

@@ -32,9 +32,6 @@ public class Motorcycle_Controller : MonoBehaviour {
 		playerCar = this;
 		self = this;
 		_thisTransform = transform;
-		if (body == null) {
-			body = GetComponent<Rigidbody>();
-		}
 	}
 
 	/// <summary>
@@ -72,10 +69,6 @@ public class Motorcycle_Controller : MonoBehaviour {
 		CarMain car = GetComponent<CarMain>();
 		if (car != null) {
 			car.damage(mineDamage);
-		}
-		BikeControl bike = GetComponent<BikeControl>();
-		if (bike != null) {
-			bike.damage(mineDamage);
 		}
 	}
 

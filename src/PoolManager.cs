@@ -4,19 +4,13 @@ using UnityEngine;
 /// <summary>
 /// Pools copies of scene objects by name. The source of a pool is the scene object of that name,
 /// found at first use and hidden from then on; copies are made from it when the pool holds none.
-/// The pools are static; a PoolManager in the level empties them when the level starts.
+/// The pools are static; sources and copies destroyed with an old level compare equal to null and are dropped.
 /// </summary>
 public class PoolManager : MonoBehaviour {
 
 	private static Dictionary<string, GameObject> sources = new Dictionary<string, GameObject>();
 	private static Dictionary<string, List<GameObject>> pooled = new Dictionary<string, List<GameObject>>();
 	private static Dictionary<int, string> poolOf = new Dictionary<int, string>();
-
-	void Awake () {
-		sources.Clear();
-		pooled.Clear();
-		poolOf.Clear();
-	}
 
 	public static GameObject make (string name) {
 		GameObject source;

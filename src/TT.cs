@@ -14,12 +14,9 @@ public class TT {
     public static string yellow(string inString) { return "[FFFF44]" + inString + "[-]"; }
     public static string red(string inString) { return "[FF4444]" + inString + "[-]"; }
 
-    public static string white(int inVal) { return white(inVal.ToString()); }
     public static string blue(int inVal) { return blue(inVal.ToString()); }
     public static string realBlue(int inVal) { return realBlue(inVal.ToString()); }
     public static string green(int inVal) { return green(inVal.ToString()); }
-    public static string yellow(int inVal) { return yellow(inVal.ToString()); }
-    public static string red(int inVal) { return red(inVal.ToString()); }
 
     /// <summary>
     /// A faded line: the colour tags are dropped and the whole text is shown in grey.

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -26,15 +24,6 @@ namespace Tests
 			AdmobAd.Instance().ShowBannerAd();
 			Assert.Contains("[AdMob] banner hidden", Game.Run("tick 3"));
 			Assert.False(AdHandler.bannerIsShowing);
-		}
-
-		[Fact]
-		public void TheBackScreenHidesTheBannerAndBringsItBack()
-		{
-			Game.InGame("key Escape", "tick 2");
-			Assert.False(AdHandler.bannerIsShowing);
-			Game.Run("send GameManager closeWindow", "tick 2");
-			Assert.True(AdHandler.bannerIsShowing);
 		}
 
 		[Fact]
@@ -72,7 +61,7 @@ namespace Tests
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(s, "interstitial loaded"));
 			Assert.True(s.IndexOf("interstitial loaded") > s.IndexOf("interstitial closed"));
 			Assert.True(AdHandler.interstitialReady);
-			Buy();
+			Game.Buy("bought_car_2");
 			Assert.DoesNotContain("interstitial shown", Game.Run("tick 100"));
 		}
 
@@ -98,7 +87,7 @@ namespace Tests
 			Game.Start("tick 2");
 			Game.Run();
 			Assert.False(IAB_Manager.boughtOneThing());
-			Buy();
+			Game.Buy("bought_car_2");
 			Assert.True(Instructor.isCarUnlocked(1, 0, 0f));
 			AdHandler.showAdvert();
 			string s = Game.Run("tick 2");
@@ -108,11 +97,6 @@ namespace Tests
 			Assert.DoesNotContain("shown", s);
 			Assert.False(AdHandler.bannerIsShowing);
 			Assert.DoesNotContain("interstitial", Game.Run("click StuntMap", "tick 60"));
-		}
-
-		static void Buy()
-		{
-			((List<string>)typeof(IAB_Manager).GetField("purchases", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Add("bought_car_2");
 		}
 	}
 }

@@ -75,6 +75,12 @@ namespace Tests
 			return text;
 		}
 
+		/// <summary>A purchase in the billing stand-in, which only the tests may make.</summary>
+		public static void Buy(string item)
+		{
+			((List<string>)typeof(IAB_Manager).GetField("purchases", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Add(item);
+		}
+
 		/// <summary>The stunt map loaded and the player car standing in it.</summary>
 		public static string InGame(params string[] commands)
 		{

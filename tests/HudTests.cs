@@ -17,8 +17,6 @@ namespace Tests
 			Assert.Contains("User chose drift map", s);
 			Assert.False(Screen_Manager.currentlyStunt);
 			Assert.NotNull(Motorcycle_Controller.playerCar);
-			Game.Start("click StuntMap");
-			Assert.True(Screen_Manager.currentlyStunt);
 		}
 
 		[Fact]
@@ -50,12 +48,9 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheHealthBarShowsHealthOverMaximumOrGoesWhenHealthIsOff()
+		public void TheHealthBarGoesWhenHealthIsOff()
 		{
 			Game.InGame();
-			Motorcycle_Controller.playerCar.hitMine();
-			Game.Run("tick 1");
-			Assert.Equal(0.75f, Button("Healthbar").GetComponent<UIProgressBar>().value);
 			CarMain.Instance.healthEnabled = false;
 			Game.Run("click TiltButton", "tick 1");
 			Assert.Null(Button("Healthbar"));

@@ -22,6 +22,8 @@ namespace Tests
 			Assert.True(first.asploded && first.renderer.enabled);
 			Assert.Equal(20f, Motorcycle_Controller.playerCar.body.velocity.magnitude, 0);
 			Assert.Equal(75f, CarMain.Instance.getHealth());
+			Game.Run("tick 1");
+			Assert.Equal(0.75f, GameObject.Find("Healthbar").GetComponent<UIProgressBar>().value);
 			Assert.Contains(Object.FindObjectsOfType(typeof(Puff)), p => ((Puff)p).name == "puff_source(Clone)");
 			s = Game.Run("goto -200 240", "enter MinefieldEnd", "tick 2");
 			Assert.Contains("Score: [-][66FF66]1[-]", s);

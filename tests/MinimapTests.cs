@@ -82,8 +82,7 @@ namespace Tests
 			float yaw = MinimapCamera.Instance.transform.eulerAngles.y * Mathf.Deg2Rad;
 			Assert.Equal(Mathf.Sin(yaw) * v.x + Mathf.Cos(yaw) * v.z, marker.localPosition.z, 1);
 
-			icon.GetComponent<PlayerMinimapIcon>().DoRotate = true;
-			icon.SendMessage("Start");
+			icon.gameObject.AddComponent<PlayerMinimapIcon>().DoRotate = true;
 			MinimapCamera.Instance.transform.rotation = Quaternion.identity;
 			Game.Run("tick 1");
 			Assert.Equal(0f, MinimapCamera.Instance.transform.eulerAngles.y);

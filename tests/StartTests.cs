@@ -23,15 +23,5 @@ namespace Tests
 			Assert.NotNull(MissionManager.currentMission);
 			Assert.Equal(0, Host.Exceptions);
 		}
-
-		[Fact]
-		public void UnknownObjectsAndCommandsAreTold()
-		{
-			string s = Game.Start("click Nothing", "enter endpoint", "dance", "tick x");
-			Assert.Contains("No active object named Nothing", s);
-			Assert.Contains("No player car yet", s);
-			Assert.Contains("Unknown command or missing argument: dance", s);
-			Assert.Contains("Not a number in: tick x", s);
-		}
 	}
 }

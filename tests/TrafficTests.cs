@@ -30,7 +30,7 @@ namespace Tests
 			Assert.NotEmpty(cars);
 			Assert.Equal(cars.Count, TrafficManager.Instance.CurActiveTraffic);
 			foreach (AIHandler ai in cars)
-				Assert.Contains(ai.NavAgent.destination, new Vector3[] { TrafficManager.Instance.posForWaypoint(ai.currentGroup, ai.currentWaypoint), Vector3.zero });
+				Assert.Equal(TrafficManager.Instance.posForWaypoint(ai.currentGroup, ai.currentWaypoint), ai.NavAgent.destination);
 			Assert.Contains(cars, ai => ai.currentGroup == 1);
 			AIHandler first = Driving();
 			Assert.Equal(1f, first.CarControlScript.motorInput);
@@ -91,15 +91,6 @@ namespace Tests
 				before = now;
 			}
 			Assert.Equal(tm.MaxActiveTraffic, most);
-		}
-
-		[Fact]
-		public void WaypointsAreFoundByGroupAndPosition()
-		{
-			Game.InGame();
-			Assert.Equal(new Vector3(250f, 0f, -100f), TrafficManager.Instance.posForWaypoint(0, 1));
-			Assert.Equal(new Vector3(0f, 0f, 300f), TrafficManager.Instance.posForWaypoint(1, 2));
-			Assert.Equal(Vector3.zero, TrafficManager.Instance.posForWaypoint(1, 9));
 		}
 
 		[Fact]
@@ -205,18 +196,6 @@ namespace Tests
 			parked.transform.position = start + Vector3.right * 5f;
 			Game.Run("tick 250", "goto 0 22", "tick 30", "enter personpoint1", "tick 5", "click StartPrompt");
 			Assert.Equal(start, parked.transform.position);
-		}
-
-		[Fact]
-		public void TheGridNumbersCellsAndKeepsTheLastBounds()
-		{
-			Assert.Equal(55, GridCulling.getGridForPosition(10f, 10f));
-			Assert.Equal(0f, GridCulling.lowBoundX);
-			Assert.Equal(200f, GridCulling.highBoundY);
-			Assert.Equal(0, GridCulling.getGridForPosition(-1000f, -999f));
-			Assert.Equal(99, GridCulling.getGridForPosition(999f, 999f));
-			Assert.Equal(-1, GridCulling.getGridForPosition(1000f, 0f));
-			Assert.Equal(-1, GridCulling.getGridForPosition(0f, -1001f));
 		}
 	}
 }

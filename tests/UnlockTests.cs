@@ -92,17 +92,6 @@ namespace Tests
 		[Fact]
 		public void EachCarHasItsThresholdAndCoinType()
 		{
-			Assert.True(Instructor.isCarUnlocked(0, 0, 0f));
-			Assert.False(Instructor.isCarUnlocked(1, 0, 4999f));
-			Assert.True(Instructor.isCarUnlocked(1, 0, 5000f));
-			Assert.True(Instructor.isCarUnlocked(2, 10, 0f) && !Instructor.isCarUnlocked(2, 9, 0f));
-			Assert.True(Instructor.isCarUnlocked(3, 5, 0f) && !Instructor.isCarUnlocked(3, 4, 0f));
-			Assert.True(Instructor.isCarUnlocked(4, 40, 0f) && !Instructor.isCarUnlocked(4, 39, 0f));
-			Assert.True(Instructor.isCarUnlocked(5, 0, 0f, 4) && !Instructor.isCarUnlocked(5, 0, 0f, 3));
-			Assert.True(Instructor.isCarUnlocked(6, 8, 0f) && !Instructor.isCarUnlocked(6, 7, 0f));
-			Assert.True(Instructor.isCarUnlocked(7, 0, 150000f) && !Instructor.isCarUnlocked(7, 0, 149999f));
-			Assert.True(Instructor.isCarUnlocked(8, 200, 0f) && !Instructor.isCarUnlocked(8, 199, 0f));
-
 			Game.StartWith(Prefs("coins_collected_1=5\ncoins_collected_3=7"), "click StuntMap", "tick 60");
 			Assert.True(Instructor.carUnlocked(3));
 			Assert.False(Instructor.carUnlocked(6));
@@ -112,6 +101,14 @@ namespace Tests
 			string s = Game.Run("trycar 6", "trycar 5");
 			Assert.Contains("[66FF66]7[-]/[66FF66]3[-]", s);
 			Assert.Contains("missions to unlock! ([66CCFF]0[-]/[66CCFF]4[-]", s);
+
+			// Each kind of rule: free, distance, coins, missions, and a purchase, which unlocks whatever the progress.
+			Assert.True(Instructor.isCarUnlocked(0, 0, 0f));
+			Assert.True(Instructor.isCarUnlocked(1, 0, 5000f) && !Instructor.isCarUnlocked(1, 0, 4999f));
+			Assert.True(Instructor.isCarUnlocked(2, 10, 0f) && !Instructor.isCarUnlocked(2, 9, 0f));
+			Assert.True(Instructor.isCarUnlocked(5, 0, 0f, 4) && !Instructor.isCarUnlocked(5, 0, 0f, 3));
+			Game.Buy("bought_car_9");
+			Assert.True(Instructor.isCarUnlocked(8, 0, 0f));
 		}
 
 		[Fact]

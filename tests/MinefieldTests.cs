@@ -66,7 +66,7 @@ namespace Tests
 		public void TheFewestHitsAreKeptAsTheBest()
 		{
 			Game.InGame("enter MinefieldStart", "enter mine_source(Clone)", "tick 1");
-			Mines()[1].SendMessage("OnTriggerEnter", Motorcycle_Controller.playerCar.collider, SendMessageOptions.DontRequireReceiver);
+			Mines()[1].gameObject.SendMessage("OnTriggerEnter", Motorcycle_Controller.playerCar.collider, SendMessageOptions.DontRequireReceiver);
 			Game.Run("enter MinefieldEnd");
 			Assert.Equal(2, PlayerPrefs.GetInt("best_mine_score"));
 			string s = Game.Run("enter MinefieldStart", "enter MinefieldEnd");

@@ -29,7 +29,7 @@ namespace Tests
 			string s = Game.InGame("tick 5");
 			int id;
 			Transform marker = Marker(new Vector3(30f, 0f, 50f), out id);
-			Map.SetMarkerColor(MinimapManager.MarkerType.Waypoint, id, Color.red);
+			Map.SetMarkerColor(MinimapManager.MarkerType.Waypoint, id, Color.blue);
 			Map.SetMarkerScale(MinimapManager.MarkerType.Waypoint, id, Vector3.one * 2f);
 			Map.SetMarkerSprite(MinimapManager.MarkerType.Waypoint, id, MinimapManager.MarkerSprites.Collectable);
 			Game.Run("tick 1");
@@ -37,7 +37,7 @@ namespace Tests
 			Assert.True(marker.gameObject.activeSelf);
 			Assert.True(Vector3.Distance(new Vector3(v.x, v.z, v.z), marker.localPosition) < 0.01f);
 			Assert.Equal("Collectable", marker.GetComponent<UISprite>().spriteName);
-			Assert.Equal(Color.red, marker.GetComponent<UISprite>().color);
+			Assert.Equal(Color.blue, marker.GetComponent<UISprite>().color);
 			Assert.Equal(Vector3.one * 2f, marker.localScale);
 			Assert.Equal("ng_tex_4star_fourstar", Landmark().GetComponent<UISprite>().spriteName);
 

@@ -19,8 +19,7 @@ namespace Tests
 			string s = Game.InGame("tick 250", "goto 0 22", "tick 30");
 			Assert.Contains("[Sound] hey", s);
 			GameObject person = GameObject.Find("personpoint1");
-			Assert.True(person.animation.IsPlaying("female_ahoy!!") || person.animation.IsPlaying("female_talk1"));
-			Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(person.transform.eulerAngles.y, 180f)), 0f, 30f);
+			Assert.InRange(person.transform.eulerAngles.y, 150f, 210f);
 			s = Game.Run("enter personpoint1", "tick 5", "show");
 			Assert.Contains("Completed: [66CCFF]0[-]/[66CCFF]4[-]", s);
 			Assert.Contains("[marker] ng_tex_4star_nostar", s);

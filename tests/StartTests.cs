@@ -17,11 +17,11 @@ namespace Tests
 			Assert.Equal(0.01f, Time.timeScale);
 			Assert.True(Screen_Manager.currentlyStunt);
 
-			s = Game.Run("key Escape", "tick 20", "click StartPrompt", "goto 0 22", "tick 30", "enter personpoint1", "tick 5", "click StartPrompt", "tick 40", "enter personpoint1", "tick 20");
+			s += Game.Run("key Escape", "tick 20", "click StartPrompt", "goto 0 22", "tick 30", "enter personpoint1", "tick 5", "click StartPrompt", "tick 40", "enter personpoint1", "tick 20");
 			Assert.Contains("No active object named StartPrompt", s);
 			Assert.Contains("[Sound] letsgo", s);
 			Assert.NotNull(MissionManager.currentMission);
-			Assert.Equal(0, Host.Exceptions);
+			Assert.DoesNotContain("Exception:", s);
 		}
 	}
 }

@@ -115,7 +115,7 @@ namespace Tests
 			o.transform.position = ai.transform.TransformPoint(local);
 			o.transform.rotation = Quaternion.Euler(0f, ai.transform.eulerAngles.y + yaw, 0f);
 			Collider c = o.AddComponent<BoxCollider>();
-			ai.SendMessage("OnTriggerEnter", c);
+			ai.gameObject.SendMessage("OnTriggerEnter", c);
 			return c;
 		}
 
@@ -132,7 +132,7 @@ namespace Tests
 			Assert.True(ai.thinksHeadOn);
 			Assert.Equal(0.44f, ai.CarControlScript.steerInput, 2);
 
-			ai.SendMessage("OnTriggerExit", front);
+			ai.gameObject.SendMessage("OnTriggerExit", front);
 			Obstacle(ai, new Vector3(-3f, 0f, 2f), 0f);
 			Obstacle(ai, new Vector3(3f, 0f, -4f), 0f, "CarTriggers");
 			Obstacle(ai, new Vector3(0f, 0f, -4f), 0f, "Untagged");

@@ -31,7 +31,7 @@ namespace Tests
 			float saved = float.Parse(Regex.Match(File.ReadAllText(prefs), @"distance_driven=([\d.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
 			Assert.True(saved >= 5000f);
 			Game.StartWith(prefs, "click StuntMap", "tick 60");
-			Assert.StartsWith("[FFFFFF]" + TT.newFormatDistance(Mathf.Floor(saved) / 1000f), Distance());
+			Assert.StartsWith("[FFFFFF]" + TT.newFormatDistance(Mathf.FloorToInt(saved) / 1000f), Distance());
 			Assert.DoesNotContain("Vehicle unlocked!", Game.Run("press Forward", "tick 300"));
 		}
 

@@ -2,8 +2,8 @@
 using UnityEngine;
 
 public class AdmobAd {
-	public enum AdLayout { TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight, Custom }
-	public enum BannerAdType { Banner, SmartBanner, MediumRectangle }
+	public enum AdLayout { TopCenter, BottomCenter, Custom }
+	public enum BannerAdType { SmartBanner, MediumRectangle }
 
 	private static AdmobAd instance;
 

@@ -1,5 +1,4 @@
 // Stand-in for Unity's AnimationCurve and Keyframe: a curve of keys, evaluated linearly between them.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,25 +19,12 @@ namespace UnityEngine
 	{
 		List<Keyframe> m_Keys = new List<Keyframe>();
 
+		// Keeps the keys sorted by time.
 		public AnimationCurve(params Keyframe[] keys)
 		{
-			this.keys = keys;
+			m_Keys.AddRange(keys);
+			m_Keys.Sort(delegate (Keyframe a, Keyframe b) { return a.time.CompareTo(b.time); });
 		}
-
-		// A copy of the keys, sorted by time.
-		public Keyframe[] keys
-		{
-			get { return m_Keys.ToArray(); }
-			set
-			{
-				m_Keys = new List<Keyframe>();
-				if (value == null) return;
-				m_Keys.AddRange(value);
-				m_Keys.Sort(delegate (Keyframe a, Keyframe b) { return a.time.CompareTo(b.time); });
-			}
-		}
-
-		public int length { get { return m_Keys.Count; } }
 
 		// Linear between keys; the first/last value before/after them; 0 with no keys.
 		public float Evaluate(float time)
@@ -60,8 +46,6 @@ namespace UnityEngine
 			}
 			return m_Keys[n - 1].value;
 		}
-
-		// The index of the new key, or -1 when a key already holds that time.
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{

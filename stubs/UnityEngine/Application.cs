@@ -5,8 +5,6 @@ namespace UnityEngine
 {
 	public static class Application
 	{
-		public static string loadedLevelName = string.Empty;
-
 		public static AsyncOperation LoadLevelAsync(string levelName)
 		{
 			AsyncOperation op = new AsyncOperation();

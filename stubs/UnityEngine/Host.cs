@@ -41,9 +41,6 @@ namespace UnityEngine
 		/// <summary>Host hook: the file PlayerPrefs are read from now and written to on Save (null: memory only).</summary>
 		public static void PrefsFile(string path) { PlayerPrefs.Load(path); }
 
-		/// <summary>Host hook: exceptions thrown by scripts' messages since the last Reset (Unity logs and goes on).</summary>
-		public static int Exceptions { get { return Runtime.exceptions; } }
-
 		/// <summary>Host hook: clears the scene, time, input and prefs, as a new start of the player.</summary>
 		public static void Reset() { Runtime.Reset(); }
 	}

@@ -1,26 +1,5 @@
-// Stand-in for Unity's LayerMask: a bit mask of layers, convertible to and from int.
+// Stand-in for Unity's LayerMask: the type of a field the scripts declare; nothing reads its layers.
 namespace UnityEngine
 {
-	public struct LayerMask
-	{
-		int m_Mask;
-
-		public int value
-		{
-			get { return m_Mask; }
-			set { m_Mask = value; }
-		}
-
-		public static implicit operator int(LayerMask mask)
-		{
-			return mask.m_Mask;
-		}
-
-		public static implicit operator LayerMask(int intVal)
-		{
-			LayerMask mask;
-			mask.m_Mask = intVal;
-			return mask;
-		}
-	}
+	public struct LayerMask { }
 }

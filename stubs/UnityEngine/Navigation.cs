@@ -1,18 +1,15 @@
 // Stand-in for Unity's navigation, plainly: an agent's path is the straight line from its position to the
-// destination, computed at once; it finds no edges and keeps its layer costs. Part of the engine stand-in; Unity is
-// not rebuilt.
-using System.Collections.Generic;
+// destination, computed at once; it finds no edges and weighs no layer costs. Part of the engine stand-in; Unity
+// is not rebuilt.
 
 namespace UnityEngine
 {
-	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+	public enum NavMeshPathStatus { PathComplete, PathInvalid }
 
 	public struct NavMeshHit
 	{
 		public Vector3 position;
-		public Vector3 normal;
 		public float distance;
-		public bool hit;
 	}
 
 	public sealed class NavMeshPath
@@ -29,9 +26,8 @@ namespace UnityEngine
 		Vector3 _destination;
 		bool hasDestination;
 		bool stopped;
-		readonly Dictionary<int, float> layerCosts = new Dictionary<int, float>();
 
-		public Vector3 destination { get { return _destination; } set { SetDestination(value); } }
+		public Vector3 destination { get { return _destination; } }
 		public bool pathPending { get { return false; } }
 		public bool hasPath { get { return hasDestination; } }
 		public NavMeshPathStatus pathStatus { get { return hasDestination ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid; } }
@@ -83,6 +79,6 @@ namespace UnityEngine
 		public void Stop() { stopped = true; }
 		public void Resume() { stopped = false; }
 		public bool FindClosestEdge(out NavMeshHit hit) { hit = new NavMeshHit(); return false; }
-		public void SetLayerCost(int layer, float cost) { layerCosts[layer] = cost; }
+		public void SetLayerCost(int layer, float cost) { }
 	}
 }

@@ -57,8 +57,7 @@ namespace UnityEngine
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject copy = Runtime.CloneHierarchy(source, null, map);
-			if (original is GameObject) copy.name = source.name + "(Clone)";
-			else copy.name = source.name + "(Clone)";
+			copy.name = source.name + "(Clone)";
 			Runtime.CopyFields(map);
 			Runtime.Activate(copy);
 			return map[original];

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 
-	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+	public enum RigidbodyConstraints { None }
 
 	public static class Physics
 	{
@@ -47,7 +47,6 @@ namespace UnityEngine
 				w.hit = new WheelHit();
 				w.hit.collider = ground;
 				w.hit.point = w.transform.position - Vector3.up * w.radius;
-				w.hit.normal = Vector3.up;
 				w.hit.force = body.mass * -gravity.y / wheels.Length;
 				w.hit.forwardSlip = (w.motorTorque - Mathf.Sign(speed) * Mathf.Abs(w.brakeTorque)) / w.radius / w.hit.force;
 				w.hit.sidewaysSlip = lateral / Mathf.Max(1f, Mathf.Abs(speed));
@@ -121,15 +120,11 @@ namespace UnityEngine
 		}
 	}
 
-	public class BoxCollider : Collider { public Vector3 size = Vector3.one; }
+	public class BoxCollider : Collider { }
 
-	public class SphereCollider : Collider { public float radius = 0.5f; }
+	public class SphereCollider : Collider { }
 
-	public class CapsuleCollider : Collider
-	{
-		public float radius = 0.5f;
-		public float height = 2f;
-	}
+	public class CapsuleCollider : Collider { }
 
 	public class MeshCollider : Collider { public Mesh sharedMesh; }
 
@@ -146,7 +141,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public Vector3 point;
-		public Vector3 normal;
 		public float force;
 		public float forwardSlip;
 		public float sidewaysSlip;
@@ -185,8 +179,5 @@ namespace UnityEngine
 			this.collider = collider;
 			this.relativeVelocity = relativeVelocity;
 		}
-
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 }

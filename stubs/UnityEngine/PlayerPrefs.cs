@@ -27,10 +27,6 @@ namespace UnityEngine
 
 		public static void SetFloat(string key, float value) { values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
 
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
-
-		public static void DeleteAll() { values.Clear(); }
-
 		public static void Save()
 		{
 			if (file == null) return;

@@ -1,13 +1,10 @@
 // Stand-in for Unity's rendering types; they hold values only (nothing is drawn). Part of the engine stand-in; Unity
 // is not rebuilt.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class Material : Object
 	{
-		public Color color = Color.white;
-
 		/// <summary>Host hook: materials are assets the host makes.</summary>
 		public Material(string name) { this.name = name; }
 	}
@@ -42,54 +39,27 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material sharedMaterial;
-		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MeshRenderer : Renderer { }
 
-	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
+	public class SkinnedMeshRenderer : Renderer { }
 
+	/// <summary>Nothing is drawn, so the line keeps neither its width nor its points.</summary>
 	public class LineRenderer : Renderer
 	{
-		public List<Vector3> positions = new List<Vector3>();
-		public float startWidth;
-		public float endWidth;
-
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-
-		public void SetVertexCount(int count)
-		{
-			while (positions.Count < count) positions.Add(Vector3.zero);
-			if (positions.Count > count) positions.RemoveRange(count, positions.Count - count);
-		}
-
-		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+		public void SetWidth(float start, float end) { }
+		public void SetVertexCount(int count) { }
+		public void SetPosition(int index, Vector3 position) { }
 	}
 
-	public class TextMesh : Component
-	{
-		public string text = string.Empty;
-		public Color color = Color.white;
-	}
+	public class TextMesh : Component { }
 
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
 		public bool orthographic;
-
-		public static Camera main
-		{
-			get
-			{
-				foreach (GameObject go in Runtime.SceneObjects())
-				{
-					Camera c = go.GetComponent<Camera>();
-					if (c != null && c.isActiveAndEnabled && go.CompareTag("MainCamera")) return c;
-				}
-				return null;
-			}
-		}
 	}
 
 	public static class RenderSettings
@@ -108,19 +78,11 @@ namespace UnityEngine
 
 	public enum QueueMode { CompleteOthers, PlayNow }
 
+	/// <summary>Nothing is played, so no clip is kept.</summary>
 	public sealed class Animation : Behaviour
 	{
-		string playing = string.Empty;
-
-		public bool IsPlaying(string clipName) { return playing == clipName; }
-		public void CrossFade(string clipName) { playing = clipName; }
-		public void CrossFade(string clipName, float fadeLength) { playing = clipName; }
-
-		/// <summary>Queued clips wait behind the playing one; the playing clip stays.</summary>
-		public void CrossFadeQueued(string clipName, float fadeLength, QueueMode queue = QueueMode.CompleteOthers)
-		{
-			if (queue == QueueMode.PlayNow || playing == string.Empty) playing = clipName;
-		}
+		public void CrossFade(string clipName) { }
+		public void CrossFadeQueued(string clipName, float fadeLength, QueueMode queue = QueueMode.CompleteOthers) { }
 	}
 
 	public sealed class AudioClip : Object
@@ -129,7 +91,7 @@ namespace UnityEngine
 		public AudioClip(string name) { this.name = name; }
 	}
 
-	/// <summary>Play keeps isPlaying and prints the clip, as the speaker would play it.</summary>
+	/// <summary>Play prints the clip, as the speaker would play it.</summary>
 	public sealed class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -137,16 +99,10 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool loop;
 		public bool playOnAwake = true;
-		bool playing;
-
-		public bool isPlaying { get { return playing; } }
 
 		public void Play()
 		{
-			playing = true;
 			Debug.Log("[Sound] " + (clip != null ? clip.name : "(no clip)") + " on " + gameObject.name + " volume " + volume);
 		}
-
-		public void Stop() { playing = false; }
 	}
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal static Dictionary<string, Action> levels = new Dictionary<string, Action>();
 		internal static List<string> levelOrder = new List<string>();
 		internal static AsyncOperation loading;
-		internal static int exceptions;
 		static float fixedAccumulator;
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static readonly HashSet<string> bookkeeping = new HashSet<string> { "instanceID", "destroyed", "go", "awoken", "started", "live", "_name" };
@@ -63,7 +62,6 @@ namespace UnityEngine
 			}
 			catch (TargetInvocationException e)
 			{
-				exceptions++;
 				Exception inner = e.InnerException;
 				string[] trace = (inner.StackTrace ?? string.Empty).Split('\n');
 				Debug.LogError(inner.GetType().Name + ": " + inner.Message + " (" + mb.GetType().Name + "." + name + ")" + (trace.Length > 0 ? "\n  " + trace[0].Trim() : string.Empty));
@@ -266,9 +264,7 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines.ToArray())
 			{
 				if (c.done) continue;
-				bool ready = endOfFrame ? c.waitingOn is WaitForEndOfFrame
-					: !(c.waitingOn is WaitForEndOfFrame) && (!(c.waitingOn is WaitForSeconds) || Time.time >= ((WaitForSeconds)c.waitingOn).until);
-				if (ready) c.Step();
+				if (endOfFrame == (c.waitingOn is WaitForEndOfFrame)) c.Step();
 			}
 			coroutines.RemoveAll(delegate(Coroutine c) { return c.done; });
 		}
@@ -316,7 +312,6 @@ namespace UnityEngine
 			loading = null;
 			foreach (GameObject go in SceneObjects())
 				if (go.transform.parent == null && !go.dontDestroyOnLoad) DestroyNow(go);
-			Application.loadedLevelName = op.levelName;
 			levels[op.levelName]();
 			op.progressValue = 1f;
 			foreach (MonoBehaviour mb in Behaviours())
@@ -331,7 +326,6 @@ namespace UnityEngine
 			coroutines.Clear();
 			loading = null;
 			fixedAccumulator = 0f;
-			exceptions = 0;
 			Time.time = 0f;
 			Time.timeScale = 1f;
 			Time.frameCount = 0;

@@ -352,7 +352,7 @@ public class AIHandler : MonoBehaviour
 			}
 		}
 		
-		if (Mathf.Abs(Mathf.RoundToInt(CurStuckVal)) < 0f)
+		if (Mathf.Abs(Mathf.RoundToInt(CurStuckVal)) <= 0f)
 		{
 			Debug.Log("stuck");
 			TotalStuckTime += Time.deltaTime;

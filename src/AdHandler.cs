@@ -191,8 +191,6 @@ public class AdHandler
 		if (!isEnabled)
 			{ return; }
 
-		lastWasBig = false;
-		
 		if (!lastWasBig && bannerIsReady)
 		{
 			if (top) {
@@ -216,6 +214,7 @@ public class AdHandler
 				AdmobAd.Instance().LoadBannerAd((getScreenSize() > 1) ? AdmobAd.BannerAdType.SmartBanner : AdmobAd.BannerAdType.SmartBanner, AdmobAd.AdLayout.BottomCenter, !doShow);
 			}
 		}
+		lastWasBig = false;
 		
 		// This is recorded so HandleAdmobAdAgentOnAdShown can hide a banner that arrives after a
 		// hide was asked for.

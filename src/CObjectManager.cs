@@ -90,6 +90,7 @@ public class CObjectManager : MonoBehaviour {
         for (int i = 0; i < zombieObjects[inGrid].Count; i++) {
             if (zombieObjects[inGrid][i] == null) {
                 zombieObjects[inGrid].RemoveAt(i);
+                i--;
             } else {
                 bool rval = zombieObjects[inGrid][i].showMesh(inVal);
                 if (!inVal && !rval) {
@@ -115,6 +116,7 @@ public class CObjectManager : MonoBehaviour {
         for (int i = 0; i < gridObjects[inGrid].Count; i++) {
             if (gridObjects[inGrid][i] == null) {
                 gridObjects[inGrid].RemoveAt(i);
+                i--;
             } else {
                 bool rval = gridObjects[inGrid][i].showMesh(inVal);
             }

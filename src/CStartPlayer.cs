@@ -106,7 +106,7 @@ public class CStartPlayer : CObject {
                 anim = "female_talk1";
                 animation.CrossFade(anim);
             }
-            stateChangeTimer = 0.8f;
+            stateChangeTimer = 0f;
         }
         lastInSweetSpot = inSweetSpot;
         lastState = flag_val;

@@ -132,7 +132,7 @@ public class MineField : MonoBehaviour {
         Instructor.flash( TT.red("Hit a mine!  Total: ")+TT.white(numHits+string.Empty));
         if (Motorcycle_Controller.playerCar != null) {
             Motorcycle_Controller.playerCar.hitMine();
-            Vector3 direction = transform.position - Motorcycle_Controller.playerCar.transform.position;
+            Vector3 direction = Motorcycle_Controller.playerCar.transform.position - transform.position;
             direction.y = 20f;
             direction = direction.normalized * 20f;
             Motorcycle_Controller.playerCar.body.velocity = direction;

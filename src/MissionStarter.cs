@@ -233,7 +233,6 @@ public class MissionStarter : MonoBehaviour {
 				goTimer = -1f;
 				goSprite.gameObject.SetActive(false);
 			} else {
-				goTimer += Time.deltaTime;
 				if (goTimer > d) {
 					float t = (goTimer-d)/4;
 					float vx = goXCurve.Evaluate(t);

@@ -370,6 +370,7 @@ public class PlayerGPSHandler : MonoBehaviour
 			}
 		}
 
+        StartCoroutine(SetPathDrawnState());
         HasUpdatedOnce = true;
     }
 }

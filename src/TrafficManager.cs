@@ -143,7 +143,7 @@ public class TrafficManager : MonoBehaviour
 			}
 
 			// If inside of bounds, try to spawn
-			if( PlayerDistance <= MaxSpawnDistance && PlayerDistance >= MinSpawnDistance )
+			if( forceSpawnAll || (PlayerDistance <= MaxSpawnDistance && PlayerDistance >= MinSpawnDistance) )
 			{
 				SpawnCooldown[ i ] -= dt;
 				if( SpawnCooldown[i] <= 0 )

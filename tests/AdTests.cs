@@ -38,6 +38,9 @@ namespace Tests
 			s = Game.Run("tick 2");
 			Assert.Contains("[AdMob] banner MediumRectangle shown at Custom (12, 0)", s);
 			Assert.True(AdHandler.lastWasBig);
+			// A normal banner asked for after the large one is loaded, not the large one moved.
+			AdHandler.showAdvert(false);
+			Assert.Contains("[AdMob] banner SmartBanner shown at BottomCenter", Game.Run("tick 2"));
 			AdHandler.destroyAdvertAndPreload();
 			s = Game.Run("tick 3");
 			Assert.DoesNotContain("shown", s);

@@ -21,6 +21,8 @@ namespace Tests
 			Assert.Contains("Hit a mine!  Total: [-][FFFFFF]1", s);
 			Assert.True(first.asploded && first.renderer.enabled);
 			Assert.Equal(20f, Motorcycle_Controller.playerCar.body.velocity.magnitude, 0);
+			Vector3 away = first.transform.position - MineField.self.transform.position;
+			Assert.True(Vector3.Dot(Motorcycle_Controller.playerCar.body.velocity, new Vector3(away.x, 0f, away.z)) > 0f);
 			Assert.Equal(75f, CarMain.Instance.getHealth());
 			Game.Run("tick 1");
 			Assert.Equal(0.75f, GameObject.Find("Healthbar").GetComponent<UIProgressBar>().value);

@@ -42,9 +42,19 @@ namespace Tests
 			Assert.True(Vector3.Distance(before, first.transform.position) > 1f);
 			Assert.NotEqual(0f, first.GetComponentInChildren<WheelCollider>().motorTorque);
 
+			// Wedged: a car that stands still for six seconds goes back to where it started.
+			first.rigidbody.isKinematic = true;
+			Vector3 wedged = first.transform.position;
+			Assert.Contains("unsticking car TrafficCar(Clone)", Game.Run("tick 310"));
+			Assert.NotEqual(wedged, first.transform.position);
+
 			Game.Run("goto 900 -900", "tick 5");
 			Assert.Empty(ActiveTraffic());
 			Assert.Equal(0, TrafficManager.Instance.CurActiveTraffic);
+			// Spawning everything at once ignores the player's distance.
+			TrafficManager.Instance.forceSpawnAll = true;
+			Game.Run("tick 1");
+			Assert.NotEmpty(ActiveTraffic());
 		}
 
 		[Fact]

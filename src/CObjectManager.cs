@@ -118,7 +118,7 @@ public class CObjectManager : MonoBehaviour {
                 gridObjects[inGrid].RemoveAt(i);
                 i--;
             } else {
-                bool rval = gridObjects[inGrid][i].showMesh(inVal);
+                gridObjects[inGrid][i].showMesh(inVal);
             }
         }
     }

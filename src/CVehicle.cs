@@ -136,9 +136,7 @@ public class CVehicle : CObject {
             returnVal = true;
         }
 
-        bool ret = (returnVal);
-
-        if (ret) {
+        if (returnVal) {
 
             if (!currentlyEnabled) {
                 if (transform.up.y < -0.1f) {

@@ -381,17 +381,12 @@ public class CarWheel : MonoBehaviour
 	{
 		// The curve value at the asymptote slip is continued linearly with the slope given by valueFactor,
 		// and the slope of the friction curve at that point is returned, scaled by the time step factor.
-		float a = 0;
-
-		float FixedAsymValue = asymValue;
 		// The stored asymptote value already carries m_DeltaTimeFactor. It is divided back out
 		// before the curve is evaluated, and the slope is multiplied by it again.
-		float d = ( FixedAsymValue / m_DeltaTimeFactor );
+		float unscaledAsymValue = ( asymValue / m_DeltaTimeFactor );
 		
-		float b = CarWheelFriction.GetValue( Coefs, d, asymSlip );
+		float asymCurveValue = CarWheelFriction.GetValue( Coefs, unscaledAsymValue, asymSlip );
 		
-		a = CarWheelFriction.GetSlope( Coefs, absSlip, b + ( absSlip-asymSlip ) * valueFactor ) * m_DeltaTimeFactor;
-
-		return a;
+		return CarWheelFriction.GetSlope( Coefs, absSlip, asymCurveValue + ( absSlip-asymSlip ) * valueFactor ) * m_DeltaTimeFactor;
 	}
 }

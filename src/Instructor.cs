@@ -169,7 +169,6 @@ public class Instructor : MonoBehaviour {
                 }
 
                 int mDist = Mathf.FloorToInt(distanceDriven);
-                float dd = mDist;
 
                 // During a mission or evaluation, the label shows time left instead of distance:
                 // blue above 20 s, green above 10, yellow above 5, red otherwise.
@@ -197,8 +196,8 @@ public class Instructor : MonoBehaviour {
                     }
                     distanceLabel.text = tempString;
                 } else {
-                    // dd is whole metres, so 12345.6 m shows as 12.345 km before TT formatting.
-                    distanceLabel.text = TT.white(TT.newFormatDistance(dd / 1000f) + " km");
+                    // mDist is whole metres, so 12345.6 m shows as 12.345 km before TT formatting.
+                    distanceLabel.text = TT.white(TT.newFormatDistance(mDist / 1000f) + " km");
                 }
 
                 NO2Max = CollectyCoin.getNumCoins(0, false);

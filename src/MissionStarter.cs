@@ -280,7 +280,7 @@ public class MissionStarter : MonoBehaviour {
 				arrowObject.SetActive(fareVisible);
 				if (fareVisible) {
 					infoLabel.text = "Pull over to begin!";
-					MinimapManager.MarkerSprites ms = currentMisison.getMarkerSprite();
+					currentMisison.getMarkerSprite();
 
 					sub_star_on[0].SetActive(currentMisison.star1);
 					sub_star_on[1].SetActive(currentMisison.star2);

@@ -46,7 +46,7 @@ public class PlayerGPSHandler : MonoBehaviour
         // clone the dot pool, using dotSource as a template
         for (int i = 0; i < maxDots; i++)
         {
-            GameObject dot = ((GameObject)(Instantiate(dotSource)));
+            GameObject dot = (GameObject)Instantiate(dotSource);
             lineDots.Add(dot);
             dot.transform.parent = dotSource.transform.parent;
             dot.renderer.enabled = false;
@@ -180,8 +180,7 @@ public class PlayerGPSHandler : MonoBehaviour
                 Vector3 dir = (pathPosition - dotPosition).normalized;
                 
 				// get the desired position of this dot
-                float xA = range;
-                Vector3 newPosition = dotPosition + (xA * dir + Vector3.up);
+                Vector3 newPosition = dotPosition + (range * dir + Vector3.up);
 
                 // move dot that way
                 thisDot.position = Vector3.Lerp(thisDot.position, newPosition, Time.deltaTime * 2.8f);

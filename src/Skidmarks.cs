@@ -35,7 +35,7 @@ public class Skidmarks : MonoBehaviour
 		}
 		
 		// create mesh object
-		MeshFilter MF = (MeshFilter)GetComponent<MeshFilter>();
+		MeshFilter MF = GetComponent<MeshFilter>();
 		if( MF.mesh == null )
 		{
 			MF.mesh = new Mesh();
@@ -86,7 +86,7 @@ public class Skidmarks : MonoBehaviour
 
 		++numMarks;
 		updated = true;
-		return (numMarks) - 1;
+		return numMarks - 1;
 	}
 
 	// ============================================================
@@ -98,7 +98,7 @@ public class Skidmarks : MonoBehaviour
 			return;
 		updated = false;
 
-		MeshFilter MF = (MeshFilter)GetComponent<MeshFilter>();
+		MeshFilter MF = GetComponent<MeshFilter>();
 		Mesh mesh = MF.mesh;
 		// Cleared first, and vertices are assigned before triangles, so indices never point past a
 		// shorter vertex array.

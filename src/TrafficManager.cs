@@ -153,7 +153,7 @@ public class TrafficManager : MonoBehaviour
 					
 					if( CurActiveTraffic < MaxActiveTraffic )
 					{
-						float Probability = (((float)MaxActiveTraffic - (float)CurActiveTraffic) / (float)MaxActiveTraffic) * LowestWaitTime;
+						float Probability = ((MaxActiveTraffic - CurActiveTraffic) / (float)MaxActiveTraffic) * LowestWaitTime;
 						float RandomValue = Random.Range( 0.0f, 1.0f );
 						
 						if( RandomValue <= Probability )

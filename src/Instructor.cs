@@ -64,7 +64,7 @@ public class Instructor : MonoBehaviour {
     private int lastNosCount3 = 0;
     private int _lastNumCompletedMissions = 0;
     private int NO2Max;
-    private int ffc = 0;
+    private int fixedStepCount = 0;
     private static  bool skip_timer_once = false;
 
     private static bool distanceCacheDirty = true;
@@ -108,9 +108,9 @@ public class Instructor : MonoBehaviour {
     bool doneUnlock8 = false;
     public static bool didCarWarning = false;
 	public void FixedUpdate () {
-        ffc++;
+        fixedStepCount++;
         // The body runs on one physics step in ten, unless a forced check is pending.
-        if ((ffc % 10 != 0) && !skip_timer_once) { return; }
+        if ((fixedStepCount % 10 != 0) && !skip_timer_once) { return; }
         
 
         if (Input.GetKey(KeyCode.U)) {
@@ -175,7 +175,7 @@ public class Instructor : MonoBehaviour {
                 if((MissionManager.currentMission != null) || ((MissionStarter.self != null) && MissionStarter.self.doingEval)) {
                     float timeLeft = 0f;
                     if ((MissionStarter.self != null) && MissionStarter.self.doingEval) {
-                        timeLeft = MissionStarter.currentMisison.preFinishTime();
+                        timeLeft = MissionStarter.currentMission.preFinishTime();
                     } else {
                         timeLeft = MissionManager.currentMission.getTimeLeft();
                     }
@@ -203,16 +203,16 @@ public class Instructor : MonoBehaviour {
                 NO2Max = CollectyCoin.getNumCoins(0, false);
                 int currentNumCompletedMissions = CollectyCoin.numCompleteMissions;
 
-                int nosCount1 = CollectyCoin.getNumCollectedCoins(0);
-                int nosCount2 = CollectyCoin.getNumCollectedCoins(1);
-                int nosCount3 = CollectyCoin.getNumCollectedCoins(2);
-                int nosCount4 = CollectyCoin.getNumCollectedCoins(3);
-                int nosCount5 = CollectyCoin.getNumCollectedCoins(4);
+                int nosCount0 = CollectyCoin.getNumCollectedCoins(0);
+                int nosCount1 = CollectyCoin.getNumCollectedCoins(1);
+                int nosCount2 = CollectyCoin.getNumCollectedCoins(2);
+                int nosCount3 = CollectyCoin.getNumCollectedCoins(3);
+                int nosCount4 = CollectyCoin.getNumCollectedCoins(4);
 
                 // The coin label is rebuilt only when type 0 coins change, or on the first pass.
-                if ((nosCount1 != lastNosCount) || !doneNosLabel) {
+                if ((nosCount0 != lastNosCount) || !doneNosLabel) {
                     doneNosLabel = true;
-                    NOSLabel.text = nosCount1 + string.Empty + TT.blue("/") + NO2Max + string.Empty;
+                    NOSLabel.text = nosCount0 + string.Empty + TT.blue("/") + NO2Max + string.Empty;
                 }
 
                 // A message flashed during this pass (a mission running out of time) stays up.
@@ -232,7 +232,7 @@ public class Instructor : MonoBehaviour {
                 bool showingMessage = (MissionManager.currentMission != null) || ( (MissionStarter.self != null) && MissionStarter.self.doingEval) || (currentTime > 0f);
                 if (!showingMessage) {
                     if(!firstFrame) {
-                        checkUnlocks(nosCount1, lastNosCount, distanceDriven, lastDistance, nosCount2, nosCount3, nosCount4, nosCount5, currentNumCompletedMissions, _lastNumCompletedMissions);
+                        checkUnlocks(nosCount0, lastNosCount, distanceDriven, lastDistance, nosCount1, nosCount2, nosCount3, nosCount4, currentNumCompletedMissions, _lastNumCompletedMissions);
                     }
                     firstFrame = false;
                 }
@@ -242,11 +242,11 @@ public class Instructor : MonoBehaviour {
                 // on the next check.
                 if (firstFrame || !showingMessage) {
                     lastDistance = distanceDriven;
-                    lastNosCount = nosCount1;
+                    lastNosCount = nosCount0;
                     // lastNosCount1 holds the type 1 count and lastNosCount3 the type 3 count,
                     // which match the coin types cars 3 and 6 use.
-                    lastNosCount1 = nosCount2;
-                    lastNosCount3 = nosCount4;
+                    lastNosCount1 = nosCount1;
+                    lastNosCount3 = nosCount3;
                     _lastNumCompletedMissions = currentNumCompletedMissions;
                 }
 

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class MissionStarter : MonoBehaviour {
 	public static MissionStarter self;
-	public static MissionHandler currentMisison;
+	public static MissionHandler currentMission;
 	static CStartPlayer targetPerson;
 	UISprite previewSprite;
 
@@ -65,7 +65,7 @@ public class MissionStarter : MonoBehaviour {
 	public static void SetCurrent (CStartPlayer inPlayer, MissionHandler inMission)
 	{
 		targetPerson = inPlayer;
-		currentMisison = inMission;
+		currentMission = inMission;
 	}
 	#region INPUT_ETC
 	public void OnClick() {
@@ -82,7 +82,7 @@ public class MissionStarter : MonoBehaviour {
 	/// </summary>
 	public static bool isBusy {
 		get {
-			if (currentMisison != null) return true;
+			if (currentMission != null) return true;
 			if (self != null && self.doingEval) return true;
 			return false;
 		}
@@ -94,13 +94,13 @@ public class MissionStarter : MonoBehaviour {
 	public void OnPress(bool inState) {
 		if (doingEval) return;
 		if (MissionManager.currentMission == null) {
-			MissionManager.MissionStarted(currentMisison);
+			MissionManager.MissionStarted(currentMission);
 			evalWaiting = false;
 			doingEval = false;
 			showGO();
 
-		} else if (currentMisison != null){
-			MissionManager.MissionEnded(currentMisison, true);
+		} else if (currentMission != null){
+			MissionManager.MissionEnded(currentMission, true);
 			Instructor.flash("Mission "+TT.red("cancelled!"), false, false);
 		}
 	}
@@ -112,7 +112,7 @@ public class MissionStarter : MonoBehaviour {
 	/// is true.
 	/// </summary>
 	public void OnMissionEnd() {
-		if (currentMisison == null) {
+		if (currentMission == null) {
 			Debug.LogError("Mission starter recieved an end trigger while no mission was running");
 		}
 		goSprite.gameObject.SetActive(false);
@@ -127,7 +127,7 @@ public class MissionStarter : MonoBehaviour {
 	public void evalRetry() {
 		if (!doingEval) Debug.LogError("Mission starter recieved a press while no menu visible");
 		evalClose();
-		MissionManager.MissionStarted(currentMisison);
+		MissionManager.MissionStarted(currentMission);
 		miniRefresh = true;
 		showGO();
 	}
@@ -188,7 +188,7 @@ public class MissionStarter : MonoBehaviour {
 	bool lastCancelVisible;
 
 	void Update() {
-		if (currentMisison == null || targetPerson == null) return;
+		if (currentMission == null || targetPerson == null) return;
 
 		if (evalWaiting && StateManager.evalAvailable) {
 			evalWaiting = false;
@@ -217,7 +217,7 @@ public class MissionStarter : MonoBehaviour {
 			starSpritesOff[3].SetActive(false);
 
 			// The star states are read once per opening. doEval indexes row 2, entries 0 to 3.
-			recentStarVals = currentMisison.getStarStates();
+			recentStarVals = currentMission.getStarStates();
 			evalObject.SetActive(true);
 			goTimer = -1;
 			goSprite.gameObject.SetActive(false);
@@ -269,7 +269,7 @@ public class MissionStarter : MonoBehaviour {
 		if (lastFareVisible != fareVisible || inBox != lastInBox || miniRefresh) {
 			if (inBox) {
 				startObject.SetActive(true);
-				infoLabel.text = "Completed: "+TT.blue(currentMisison.numStars)+"/"+TT.blue(4);
+				infoLabel.text = "Completed: "+TT.blue(currentMission.numStars)+"/"+TT.blue(4);
 				arrowObject.SetActive(false);
 				dotObject.gameObject.SetActive(false);
 
@@ -280,16 +280,16 @@ public class MissionStarter : MonoBehaviour {
 				arrowObject.SetActive(fareVisible);
 				if (fareVisible) {
 					infoLabel.text = "Pull over to begin!";
-					currentMisison.getMarkerSprite();
+					currentMission.getMarkerSprite();
 
-					sub_star_on[0].SetActive(currentMisison.star1);
-					sub_star_on[1].SetActive(currentMisison.star2);
-					sub_star_on[2].SetActive(currentMisison.star3);
-					sub_star_on[3].SetActive(currentMisison.star4);
-					sub_star_off[0].SetActive(!currentMisison.star1);
-					sub_star_off[1].SetActive(!currentMisison.star2);
-					sub_star_off[2].SetActive(!currentMisison.star3);
-					sub_star_off[3].SetActive(!currentMisison.star4);
+					sub_star_on[0].SetActive(currentMission.star1);
+					sub_star_on[1].SetActive(currentMission.star2);
+					sub_star_on[2].SetActive(currentMission.star3);
+					sub_star_on[3].SetActive(currentMission.star4);
+					sub_star_off[0].SetActive(!currentMission.star1);
+					sub_star_off[1].SetActive(!currentMission.star2);
+					sub_star_off[2].SetActive(!currentMission.star3);
+					sub_star_off[3].SetActive(!currentMission.star4);
 				}
 			}
 		}

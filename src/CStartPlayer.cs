@@ -58,9 +58,9 @@ public class CStartPlayer : CObject {
         }
 
         scanHeight = Vector3.up * 0.4f;
-        float value = lastPlayerX - _thisTransform.position.x;
-        float value2 = lastPlayerZ - _thisTransform.position.z;
-        float angleToTurn = Mathf.Atan2(value, value2);
+        float toPlayerX = lastPlayerX - _thisTransform.position.x;
+        float toPlayerZ = lastPlayerZ - _thisTransform.position.z;
+        float angleToTurn = Mathf.Atan2(toPlayerX, toPlayerZ);
         angleToTurn *= Mathf.Rad2Deg;
 
         angleToTurn = fixAngle(angleToTurn);
@@ -69,16 +69,16 @@ public class CStartPlayer : CObject {
         curr /= 180f;
         curr *= 4f;
         transform.localEulerAngles = new Vector3(0f, _thisTransform.localEulerAngles.y + (curr * Time.fixedDeltaTime * turnSpeed), 0f);
-        float dist = new Vector2(value2, value).magnitude;
-        float dod = (_minDistance + _maxDistance) * 0.5f;
+        float dist = new Vector2(toPlayerZ, toPlayerX).magnitude;
+        float midDistance = (_minDistance + _maxDistance) * 0.5f;
 
-        int flag_val = 3;
+        int distanceState = 3;
 
-        if (dist < _maxDistance) flag_val = 2;
-        if (dist < dod) flag_val = 1;
-        if (dist < _minDistance) flag_val = 0;
+        if (dist < _maxDistance) distanceState = 2;
+        if (dist < midDistance) distanceState = 1;
+        if (dist < _minDistance) distanceState = 0;
 
-        inSweetSpot = flag_val <= 1;
+        inSweetSpot = distanceState <= 1;
 
         if (inSweetSpot && !lastInSweetSpot) {
             timeSinceSound = Time.time - lastSoundTime;
@@ -89,27 +89,27 @@ public class CStartPlayer : CObject {
         }
 
         stateChangeTimer += Time.fixedDeltaTime;
-        if (stateChangeTimer > 0.8f && flag_val != lastState) {
-            if (flag_val == 3 && anim != "female_Idle") {
+        if (stateChangeTimer > 0.8f && distanceState != lastState) {
+            if (distanceState == 3 && anim != "female_Idle") {
                 anim = "female_Idle";
                 animation.CrossFade(anim);
             }
-            if (flag_val == 2 && anim != "female_dance happy") {
+            if (distanceState == 2 && anim != "female_dance happy") {
                 anim = "female_dance happy";
                 animation.CrossFade(anim);
             }
-            if (flag_val == 1 && anim != "female_ahoy!!") {
+            if (distanceState == 1 && anim != "female_ahoy!!") {
                 anim = "female_ahoy!!";
                 animation.CrossFade(anim);
             }
-            if (flag_val == 0 && anim != "female_talk1") {
+            if (distanceState == 0 && anim != "female_talk1") {
                 anim = "female_talk1";
                 animation.CrossFade(anim);
             }
             stateChangeTimer = 0f;
         }
         lastInSweetSpot = inSweetSpot;
-        lastState = flag_val;
+        lastState = distanceState;
     }
 
     private float lastSoundTime;

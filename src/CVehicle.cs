@@ -161,7 +161,7 @@ public class CVehicle : CObject {
     }
 
     private bool subStateVisible;
-    private bool lastStubStateVisible;
+    private bool lastSubStateVisible;
 
     private bool gotState;
     private bool returnVal = false;
@@ -224,7 +224,7 @@ public class CVehicle : CObject {
 
         if (currentlyEnabled) {
 
-            if (lastStubStateVisible != subStateVisible || updateFromSwitch) {
+            if (lastSubStateVisible != subStateVisible || updateFromSwitch) {
                 // one time calcs
 
                 foreach (UnityEngine.Behaviour obj in allQualityScripts) {
@@ -254,7 +254,7 @@ public class CVehicle : CObject {
 
             doHandleStateChange = false;
 
-            lastStubStateVisible = subStateVisible;
+            lastSubStateVisible = subStateVisible;
             navAgent.updatePosition = false;
             navAgent.updateRotation = false;
         }

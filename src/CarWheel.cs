@@ -273,7 +273,7 @@ public class CarWheel : MonoBehaviour
 			m_sidewaysSlipRatio = GetWheelSlipRatio( m_wheelHit.sidewaysSlip, m_wheel.sidewaysFriction.extremumSlip * m_sidewaysFrictionPeak.x, m_wheel.sidewaysFriction.asymptoteSlip );
 		
 			
-			WheelFrictionCurve sidewaysFriftionCurve = m_wheel.sidewaysFriction;
+			WheelFrictionCurve sidewaysFrictionCurve = m_wheel.sidewaysFriction;
 
 			bool sidewayFrictionChanged = false;
 			if( !optimized )
@@ -284,14 +284,14 @@ public class CarWheel : MonoBehaviour
 				// staticFrictionMax.
 				if( staticFrictionMax > m_wheel.sidewaysFriction.extremumValue && absSidewaysSlip < m_wheel.sidewaysFriction.extremumSlip )
 				{
-					sidewaysFriftionCurve.extremumValue = GetFixedSlope( CarWheelFriction.MCsideways, absSidewaysSlip, m_wheel.sidewaysFriction.extremumSlip, m_wheel.sidewaysFriction.extremumValue, 0 );
-					if( sidewaysFriftionCurve.extremumValue > staticFrictionMax )
-						sidewaysFriftionCurve.extremumValue = staticFrictionMax;
+					sidewaysFrictionCurve.extremumValue = GetFixedSlope( CarWheelFriction.MCsideways, absSidewaysSlip, m_wheel.sidewaysFriction.extremumSlip, m_wheel.sidewaysFriction.extremumValue, 0 );
+					if( sidewaysFrictionCurve.extremumValue > staticFrictionMax )
+						sidewaysFrictionCurve.extremumValue = staticFrictionMax;
 					sidewayFrictionChanged = true;
 				}			
 				if( absSidewaysSlip > m_wheel.sidewaysFriction.asymptoteSlip )
 				{
-					sidewaysFriftionCurve.asymptoteValue = GetFixedSlope( CarWheelFriction.MCsideways, absSidewaysSlip, m_wheel.sidewaysFriction.asymptoteSlip, m_wheel.sidewaysFriction.asymptoteValue, SidewaysWheelFriction.driftSlope );
+					sidewaysFrictionCurve.asymptoteValue = GetFixedSlope( CarWheelFriction.MCsideways, absSidewaysSlip, m_wheel.sidewaysFriction.asymptoteSlip, m_wheel.sidewaysFriction.asymptoteValue, SidewaysWheelFriction.driftSlope );
 					sidewayFrictionChanged = true;
 				}
 			}
@@ -311,7 +311,7 @@ public class CarWheel : MonoBehaviour
 				// Stiffness scales by (dynamicFriction + 1) / 2. Friction 0 halves it, 1 keeps it,
 				// and 0.6 gives 0.8.
 				forwardFrictionCurve.stiffness *= ( m_wheelHit.collider.sharedMaterial.dynamicFriction + 1.0f ) * 0.5f;
-				sidewaysFriftionCurve.stiffness *= ( m_wheelHit.collider.sharedMaterial.dynamicFriction + 1.0f ) * 0.5f;
+				sidewaysFrictionCurve.stiffness *= ( m_wheelHit.collider.sharedMaterial.dynamicFriction + 1.0f ) * 0.5f;
 				sidewayFrictionChanged = true;
 
 				Vector3	vel  = m_rigidbody.GetPointVelocity( m_wheelHit.point );
@@ -324,7 +324,7 @@ public class CarWheel : MonoBehaviour
 			// The sideways curve is reassigned only when changed. Otherwise the one set earlier
 			// this step stays.
 			if( sidewayFrictionChanged )
-					m_wheel.sidewaysFriction = sidewaysFriftionCurve;
+					m_wheel.sidewaysFriction = sidewaysFrictionCurve;
 		}
 		else
 		{

@@ -20,7 +20,7 @@ public class GameManager : MonoBehaviour
 	public float interstitialInterval = 120f;
 
 	public bool playerInGame = false;
-	public AsyncOperation ass;
+	public AsyncOperation levelLoad;
 
 	private List<GameObject> shownPrefabs = new List<GameObject>();
 	private float interstitialTimer = 0f;

@@ -2,19 +2,19 @@ using UnityEngine;
 
 public class LoadingScroller : MonoBehaviour {
 
-    private UISlider slidey;
+    private UISlider slider;
 
 	void Start () {
-        slidey = GetComponent<UISlider>();
+        slider = GetComponent<UISlider>();
 	}
 	
 	/// <summary>
-	/// Copies load progress onto the slider. Nothing happens until both GameManager.Instance.ass
+	/// Copies load progress onto the slider. Nothing happens until both GameManager.Instance.levelLoad
 	/// and the slider exist.
 	/// </summary>
 	void Update () {
-        if(GameManager.Instance.ass != null && (slidey != null)) {
-            slidey.value = GameManager.Instance.ass.progress;
+        if(GameManager.Instance.levelLoad != null && (slider != null)) {
+            slider.value = GameManager.Instance.levelLoad.progress;
         }
 	}
 }

@@ -32,12 +32,12 @@ public class Screen_Manager : MonoBehaviour
 	public void Screen_MainGame(bool isStunt)
 	{
 		GameManager.levelWasSelected = true;
-		if (GameManager.Instance.ass == null)
+		if (GameManager.Instance.levelLoad == null)
 		{
 			currentlyStunt = isStunt;
 			// Set before the level's objects wake, as TrafficManager.Awake reads it.
 			GameManager.Instance.playerInGame = true;
-			GameManager.Instance.ass = Application.LoadLevelAsync("City");
+			GameManager.Instance.levelLoad = Application.LoadLevelAsync("City");
 			Debug.Log("[Screen] loading City (" + (isStunt ? "stunt" : "drift") + " map)");
 		}
 		else

@@ -12,7 +12,7 @@ namespace Tests
 		{
 			string s = Game.Start("click MoreGames", "tick 5");
 			Assert.Contains("[Screen] more games opened", s);
-			Assert.Null(GameManager.Instance.ass);
+			Assert.Null(GameManager.Instance.levelLoad);
 			s = Game.Run("click DriftMap", "tick 60");
 			Assert.Contains("User chose drift map", s);
 			Assert.False(Screen_Manager.currentlyStunt);
